@@ -118,8 +118,8 @@ namespace SylaTra.DbfData
             _DbfType = recordsetType;
             _DbfFileName = dbfFileName;
             // Only the DbfFptCdx type gets windows_1251; every other type falls back to
-            // us_windows_1252.
-            _CodePage = ((recordsetType == DbfRecordsetType.DbfFptCdx) ? DbfCodePage.windows_1251 : DbfCodePage.us_windows_1252);
+            // windows_1252.
+            _CodePage = ((recordsetType == DbfRecordsetType.DbfFptCdx) ? DbfCodePage.windows_1251 : DbfCodePage.windows_1252);
             InitLists();
         }
         public DbfBuilder(string dbfFileName, DbfRecordsetType recordsetType, DbfCodePage codePage)

@@ -949,4 +949,53 @@ namespace SylaTra.DbfData
             public const UInt16 IDXREAD_DIRTYMASK = 0x0003;                /* 0b0000000000000011 */
         }
     }
+    /// <summary>
+    /// Info codes by name, as the memo drivers ask for them.
+    /// </summary>
+    internal static class DBI
+    {
+        public const int MEMOEXT = DbfConst.DBI_MEMOEXT;
+        public const int MEMOBLOCKSIZE = DbfConst.DBI_MEMOBLOCKSIZE;
+        public const int MEMOTYPE = DbfConst.DBI_MEMOTYPE;
+    }
+
+    internal static class RDDI
+    {
+        public const int MEMOEXT = DbfConst.RDDI_MEMOEXT;
+        public const int MEMOTYPE = DbfConst.RDDI_MEMOTYPE;
+        public const int MEMOBLOCKSIZE = DbfConst.RDDI_MEMOBLOCKSIZE;
+        public const int MEMOVERSION = DbfConst.RDDI_MEMOVERSION;
+        public const int MULTITAG = DbfConst.RDDI_MULTITAG;
+        /// <summary>
+        /// The first free code after RDDI_DIRTYREAD (44).
+        /// </summary>
+        public const int RESETTAGS = 45;
+    }
+
+    /// <summary>
+    /// Field type codes of DbfFieldInfo.uiType (the FT_ values).
+    /// </summary>
+    internal static class DBFieldType
+    {
+        public const uint Memo = DbfConst.FT_MEMO;
+        public const uint Picture = DbfConst.FT_PICTURE;
+        public const uint General = DbfConst.FT_OLE;
+    }
+
+    internal static class DBFTableType
+    {
+        public const int None = 0;
+        public const int Clipper = DbfConst.DB_DBF_STD;
+        public const int VisualFox = DbfConst.DB_DBF_VFP;
+    }
+
+    internal static class DBFMemoType
+    {
+        public const int None = DbfConst.DB_MEMO_NONE;
+    }
+
+    internal static class DBFLockScheme
+    {
+        public const int Noset = DbfConst.DB_DBFLOCK_DEFAULT;
+    }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using System.IO;
-using SylaTra.Win32Api;
-using SylaTra.Win32Helper;
 
 namespace SylaTra.DbfData
 {

@@ -319,6 +319,13 @@ namespace SylaTra.DbfData
                 }
 				return values;
 			}
+			set
+			{
+				for (int i = 0; i < value.Length; i++)
+				{
+					this[i] = value[i];
+				}
+			}
 		}
 		/// <summary>
 		/// Get value of filed with index

@@ -2344,7 +2344,7 @@ namespace SylaTra.DbfData
                 && (Boolean)ulValue);
             // An explicit version overrides any table type already set; any version other than
             // Auto, VisualFoxPro or CliperCA throws.
-            if (dbfType != VersionDbfTable.Auto)
+            if (dbfType != VersionDbfTable.Default)
             {
                 if (dbfType == VersionDbfTable.VisualFoxPro)
                 {
@@ -2692,7 +2692,7 @@ namespace SylaTra.DbfData
                 this.bMemoType = 0;
             this.uiMemoBlockSize = 0;
             // Codepage setting.
-            if (pCreateInfo.CodePageId > DbfCodePage.Unknown)
+            if (pCreateInfo.CodePageId > DbfCodePage.None)
             {
                 // A known code page sets both Encoder and CodePage. Otherwise the system default
                 // encoding is used and CodePage keeps its earlier value.
@@ -3155,7 +3155,7 @@ namespace SylaTra.DbfData
                     this.LockType = 1;
             }
 
-            if (pOpenInfo.CodePageId > DbfCodePage.Unknown)
+            if (pOpenInfo.CodePageId > DbfCodePage.None)
             {
                 Encoder = Encoding.GetEncoding((Int32)pOpenInfo.CodePageId);
             }

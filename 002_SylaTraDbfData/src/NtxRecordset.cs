@@ -152,6 +152,11 @@ namespace SylaTra.DbfData
                 }
                 return record;
             }
+            set
+            {
+                for (int k = 0; k < value.Length; k++)
+                    this[k] = value[k];
+            }
         }
 
         public object GetValue(int FieldIndex)
