@@ -30,7 +30,7 @@ namespace SylaTra
             Application.Run(new frmMain());
         }
 
-        private static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
+        internal static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
             frmException frm = new frmException(e.Exception);
             // Only Abort closes the application; any other result keeps it running.

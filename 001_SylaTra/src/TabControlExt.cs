@@ -175,7 +175,7 @@ namespace SylaTra
 
         private ContextMenu _PageMenu;
 
-        private ContextMenu PageMenu
+        internal ContextMenu PageMenu
         {
             get
             {

@@ -317,51 +317,57 @@ namespace SylaTra
 
         private bool CreateDbf()
         {
-            bool success = false;
             saveFileDialog1.FileName = "Table1.dbf";
 
-            if (saveFileDialog1.ShowDialog(this) == DialogResult.OK)
+            return saveFileDialog1.ShowDialog(this) == DialogResult.OK && CreateDbf(saveFileDialog1.FileName);
+        }
+
+        /// <summary>
+        /// The table file the last CreateDbf wrote, for the window that opens it.
+        /// </summary>
+        public string FileName { get; private set; }
+
+        internal bool CreateDbf(string fname)
+        {
+            bool success = false;
+            string ext = System.IO.Path.GetExtension(fname);
+            if (string.IsNullOrEmpty(ext))
             {
-                string fname = saveFileDialog1.FileName;
-                string ext = System.IO.Path.GetExtension(fname);
-                if (string.IsNullOrEmpty(ext))
+                // A name without an extension gets ".dbf", so "Orders" is saved as
+                // "Orders.dbf".
+                fname += ".dbf";
+            }
+
+
+            try
+            {
+
+                DbfCodePage page = GetCodePage();
+
+                DbfBuilder builder = new DbfBuilder(fname, GetTypeIndex(), page);
+
+                // Fields are appended in list order, which is the grid's row order.
+                for (int i = 0; i < _Fields.Count; i++)
                 {
-                    // A name without an extension gets ".dbf", so "Orders" is saved as
-                    // "Orders.dbf".
-                    fname += ".dbf";
+                    builder.AppendField(_Fields[i]);
                 }
 
-
-                try
+                // The recordset is closed at once because only the file on disk is needed.
+                IDbfRecordset rs = builder.ApplyChanged();
+                if(rs != null)
                 {
-
-                    DbfCodePage page = GetCodePage();
-
-                    DbfBuilder builder = new DbfBuilder(fname, GetTypeIndex(), page);
-
-                    // Fields are appended in list order, which is the grid's row order.
-                    for (int i = 0; i < _Fields.Count; i++)
-                    {
-                        builder.AppendField(_Fields[i]);
-                    }
-
-                    // The recordset is closed at once because only the file on disk is needed.
-                    IDbfRecordset rs = builder.ApplyChanged();
-                    if(rs != null)
-                    {
-                        rs.Close();
-                    }
-                    History.SaveFile(fname);
-                    History.Changed = false;
-                    success = true;
+                    rs.Close();
                 }
-                catch (Exception ex)
-                {
-                    // Any failure leaves CreateDbf by exception, so success is never set and the
-                    // history is not updated.
-                    throw ex;
-                }
-
+                History.SaveFile(fname);
+                History.Changed = false;
+                FileName = fname;
+                success = true;
+            }
+            catch (Exception ex)
+            {
+                // Any failure leaves CreateDbf by exception, so success is never set and the
+                // history is not updated.
+                throw ex;
             }
 
             return success;

@@ -145,8 +145,8 @@ namespace SylaTra.DbfData
 
     private static void FillFieldsForTables(string fullDbcPath, DbfRecordset dbc, List<DbcTableInfo> tablesInfo)
     {
-      // The trailing backslash is needed because table paths are joined by plain concatenation.
-      string path = Path.GetDirectoryName(fullDbcPath) + "\\";
+      // The trailing separator is needed because table paths are joined by plain concatenation.
+      string path = Path.GetDirectoryName(fullDbcPath) + Path.DirectorySeparatorChar;
       for (int i = 0; i < tablesInfo.Count; i++)
       {
         FillFieldList(path, dbc, tablesInfo[i]);
@@ -173,10 +173,10 @@ namespace SylaTra.DbfData
       {
         int idObject = (int)dbc["ObjectId"];
         string name = ((string)dbc["ObjectName"]).Trim();
-        string prop = (string)dbc["Property"];
+        byte[] prop = (byte[])dbc["Property"];
         var fldInfo = new DbcFieldInfo(idObject, name);
-        if( !string.IsNullOrEmpty(prop))
-          ParsFieldProperty(fldInfo, dbc.Encoding.GetBytes(prop), dbc.Encoding);
+        if( prop != null && prop.Length > 0)
+          ParsFieldProperty(fldInfo, prop, dbc.Encoding);
 
         GetDbfField(fields, fldInfo);
         tableInfo.Fields.Add(fldInfo);
@@ -262,8 +262,6 @@ namespace SylaTra.DbfData
       {
         int idObject = (int)dbc["ObjectId"];
         string name = ((string)dbc["ObjectName"]).Trim();
-        // Table properties are read as raw bytes, while field properties are read as text and
-        // encoded again.
         byte[] prop = (byte[])dbc["Property"];
         var tbInfo = new DbcTableInfo(idObject, name, null);
         ParseTableProperty(tbInfo, prop, dbc.Encoding);

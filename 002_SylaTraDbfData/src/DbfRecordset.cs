@@ -760,6 +760,18 @@ namespace SylaTra.DbfData
             DeleteTmpIndexFile();
             this.table.OrderCreate(IndexName, Expression, ForExpression, IndexFile, Ascend);
         }
+        public void CreateIndex(string IndexName, string Expression, string ForExpression, int KeyLen, int KeyDec)
+        {
+            CreateIndex(IndexName, Expression, ForExpression, KeyLen, KeyDec, true);
+        }
+        public void CreateIndex(string IndexName, string Expression, string ForExpression, int KeyLen, int KeyDec, bool Ascend)
+        {
+            ArgumentIsNull("Expression", Expression);
+            DeleteTmpIndexFile();
+            this.table.DefaultKeyLen = KeyLen;
+            this.table.DefaultKeyDec = KeyDec;
+            this.table.OrderCreate(IndexName, Expression, ForExpression, null, Ascend);
+        }
         /// <summary>
         /// Craete new tmp Dbase index
         /// </summary>

@@ -2110,6 +2110,16 @@ namespace SylaTra.DbfData
             return value;
         }
 
+        public void SetValue(string name, object value)
+        {
+            PutValue(name, value);
+        }
+
+        public string SeachFile(string file)
+        {
+            return null;
+        }
+
         public virtual object CallFunction(string functionName, List<object> prms)
         {
 

@@ -485,6 +485,12 @@ namespace SylaTra.DbfData
             CreateAndUseTmpIndex(null, Expression, ForExpression, Ascend);
         }
       string  _TmpIndexFileName = null;
+        public void DeleteIndex(string IndexName)
+        {
+            ArgumentIsNull("IndexName", IndexName);
+
+            table.OrderDestroy(IndexName);
+        }
         void DeleteTmpIndexFile()
         {
             // Clears the order list before deleting, so the file is no longer in use when it is

@@ -25,6 +25,18 @@ namespace SylaTra.DbfData
         /// The character '0' (48), not the number zero, so it does not collide with None.
         /// </summary>
         BinaryNullable = '0',
+        Varchar = 'V',
+        Float = 'F',
+        Currency = 'Y',
+        Timestamp = '@',
+        Int = '4', // integer whose width is the digit itself
+        xBasePictureClipper = 'P',
+        FoxProAutoInsert = '+',
+        // Other names of the letters above, as the forms use them.
+        Number = Numeric,
+        GeneralOle = General,
+        Logic = Logical,
+        Binary = Double,
     }
     /// <summary>
     /// Same bits as the FF_* constants in DbfConst. The combined members are ORs, e.g.

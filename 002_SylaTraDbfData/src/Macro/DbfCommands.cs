@@ -3,7 +3,6 @@
  * separate member for each form, such as Browse, BrowseFor, BrowseLast and BrowseNoWait, or the
  * Replace and Locate variants, so code that handles one command must check all of its forms.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 

@@ -3,7 +3,6 @@
  * three string forms, numbers and error cases. A second enum tags tokens as literals, keywords,
  * terms, identifiers or output.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 
@@ -40,6 +39,8 @@ namespace SylaTra.DbfData.Macro
         KeyWord,
         Term,
         Ident,
-        OutPut
+        OutPut,
+        String,
+        LString
     }
 }

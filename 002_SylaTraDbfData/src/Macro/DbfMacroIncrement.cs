@@ -2,7 +2,6 @@
  * Small option enums for columns and keys. In each, the zero member is the value a field takes
  * when nothing sets it, except PrimaryKeyType, where zero is Primary and Undefined comes last.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 

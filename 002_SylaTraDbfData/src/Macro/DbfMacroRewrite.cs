@@ -3,7 +3,6 @@
  * literals, identifiers and error tokens. The IMerge interface lets a value type combine itself
  * with the value before it.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 

@@ -3,7 +3,6 @@
  * go, distinct handling in FROM or INTO, and the join kind. Each starts at zero in declaration
  * order.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 

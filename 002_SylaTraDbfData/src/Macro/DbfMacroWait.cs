@@ -1,7 +1,6 @@
 /*
  * Flag enums for the Wait command's NOWAIT and CLEAR options; zero means the option was not given.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 

@@ -165,6 +165,27 @@ namespace SylaTra.DbfData.Macro
         {
             return null;
         }
+
+        /// <summary>
+        /// The preprocessor holds no variables or record, so assignment fails and the record
+        /// wrappers give record 0, not deleted.
+        /// </summary>
+        public void SetValue(string name, object value)
+        {
+            throw new DbfException(string.Format("Error set value {0}.", name));
+        }
+        public uint RecNo()
+        {
+            return 0;
+        }
+        public bool Deleted()
+        {
+            return false;
+        }
+        public string DTOC(DateTime dExpression)
+        {
+            return dExpression.ToString("d");
+        }
         public object GetValue(string name)
         {
             DbfDefine define;

@@ -3,7 +3,6 @@
  * If, Do, While and Case to operators, brackets and literal truth values.
  */
 using System;
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 
 namespace SylaTra.DbfData.Macro

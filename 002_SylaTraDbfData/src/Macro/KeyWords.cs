@@ -339,7 +339,7 @@ namespace SylaTra.DbfData.Macro
 			}
 			#endregion
 			#region `==`
-			else if ( s[i] == '=' && i+1 <= slen && s[i+1]=='=' )
+			else if ( s[i] == '=' && i+1 < slen && s[i+1]=='=' )
 			{
 				i+=2;
 				len +=2;
@@ -347,7 +347,7 @@ namespace SylaTra.DbfData.Macro
 			}
 			#endregion
 			#region if `=>` ==`>=` 
-			else if ( s[i] == '=' && i+1 <= slen && s[i+1]=='>' )
+			else if ( s[i] == '=' && i+1 < slen && s[i+1]=='>' )
 			{
 				i+=2;
 				len +=2;
@@ -355,7 +355,7 @@ namespace SylaTra.DbfData.Macro
 			}
 			#endregion
 			#region if `=<` == `<=` 
-			else if ( s[i] == '=' && i+1 <= slen && s[i+1]=='<' )
+			else if ( s[i] == '=' && i+1 < slen && s[i+1]=='<' )
 			{
 				i+=2;
 				len +=2;
@@ -363,7 +363,7 @@ namespace SylaTra.DbfData.Macro
 			}
 			#endregion
 			#region `\\`
-			else if ( s[i] == '\\' && i+1 <= slen && s[i+1]=='\\' )
+			else if ( s[i] == '\\' && i+1 < slen && s[i+1]=='\\' )
 			{
 				i+=2;
 				len +=2;

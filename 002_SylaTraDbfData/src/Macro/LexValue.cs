@@ -2,7 +2,6 @@
  * Bundles the possible payloads of one parser value: raw text in vstr, or one syntax node of
  * expression, statement, word, term or function-term type.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 

@@ -3,7 +3,6 @@
  * comparison operators, jumps, IIf markers, parameter counting, calls, field reads and writes,
  * assignment and return.
  */
-using SylaTra.DbfData.Macro.ShiftReduce.Exec;
 using SylaTra.DbfData.Macro.ShiftReduce;
 using System.Windows.Forms;
 
