@@ -377,10 +377,11 @@ namespace SylaTra.DbfData
 			FPTHEADER fptHeader = new FPTHEADER();
 			int offset = 0;
 
-			/* set block size & type of FPT file */
-			fptHeader.nextBlock = (uint)rddFuncs.ToInt(bRawData, offset, 4);
+			/* set block size & type of FPT file: the byte order WriteFptHeader uses */
+			bool fLE = (bMemoType == 3 || bMemoType == 1);
+			fptHeader.nextBlock = (uint)(fLE ? rddFuncs.ToInt(bRawData, offset, 4) : rddFuncs.ToIntBE(bRawData, offset, 4));
 			offset += 4;
-			fptHeader.blockSize = (uint)rddFuncs.ToInt(bRawData, offset, 4);
+			fptHeader.blockSize = (uint)(fLE ? rddFuncs.ToInt(bRawData, offset, 4) : rddFuncs.ToIntBE(bRawData, offset, 4));
 			offset += 4;
 			fptHeader.signature1 = rddFuncs.ToString(bRawData, offset, 10);
 			offset += 10;
@@ -910,7 +911,7 @@ namespace SylaTra.DbfData
 						if (pItem is string)
 						{
 							string temp = (string)pItem;
-							byteArray = rddFuncs.StringToBytes(temp);
+							byteArray = this.Encoder.GetBytes(temp);
 						}
 						else
 							byteArray = (byte[])pItem;
@@ -1415,7 +1416,7 @@ namespace SylaTra.DbfData
 				ulType = 1;
 				string t = (string)pItem;
 				ulLen = (uint)t.Length;
-				pbMemoBuf = rddFuncs.StringToBytes(t);
+				pbMemoBuf = this.Encoder.GetBytes(t);
 				if (bMemoType == 3)
 					ulType = 1;
 			}

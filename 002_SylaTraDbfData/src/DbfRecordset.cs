@@ -195,6 +195,8 @@ namespace SylaTra.DbfData
             }
             this.ShowDeletedRecord = showDeletedRecord;
             this.table.Open(DbfFileName, Shared, Readonly);
+            // A reopen after DbfBuilder may bring another structure.
+            this._Fields = null;
         }
 		/// <summary>
 		/// Manegment of Dbf file
@@ -1155,7 +1157,7 @@ namespace SylaTra.DbfData
 
             // Musi se zavrit a znova otevrit univerzalne taj va pro opetovne
             // pouziti
-            if (this.table.fShared) this.table.Close();
+            this.table.Close();
             
             try
             {
@@ -1167,7 +1169,7 @@ namespace SylaTra.DbfData
             }
             finally
             {
-                if (shared) this.table.Open(fileName, shared, Readonly);
+                this.table.Open(fileName, shared, Readonly);
             }
         }
         /// <summary>

@@ -1912,7 +1912,7 @@ namespace SylaTra.DbfData
                         ulSize = pField.Len;
                     }
                     rddFuncs.MemCopy(pRecord, (Int32)pFieldOffset[(Int32)uiIndex],
-                        rddFuncs.StringToBytes(szText), 0, (Int32)ulSize);
+                        Encoder.GetBytes(szText), 0, (Int32)ulSize);
                     rddFuncs.MemSet(pRecord, (Int32)(pFieldOffset[(Int32)uiIndex] + ulSize), Convert.ToByte(32), (Int32)(pField.Len - ulSize));
                 }
                 else

@@ -1325,8 +1325,8 @@ namespace SylaTra.DbfData
             }
         }
         /// <summary>
-        /// Windows code page 1251 is used for all byte&lt;-&gt;text conversion; changing it changes
-        /// stored field text and StrICmp ordering.
+        /// Windows code page 1251 is used for the byte&lt;-&gt;text conversion of names and
+        /// signatures and for StrICmp ordering; field text uses the table's own encoding.
         /// </summary>
         public static System.Text.Encoding cdp = System.Text.Encoding.GetEncoding(1251);
     }

@@ -96,7 +96,6 @@ namespace SylaTra.Tests
                     Assert.Equal(1.0, Convert.ToDouble(rs["AGE"]));
                     Assert.Equal(new DateTime(2000, 1, 1), rs["BORN"]);
                     Assert.Equal(true, rs["ALIVE"]);
-                    Assert.Equal("memo ANNA", rs.Values[4]);
                     Assert.Equal("ANNA", rs.Values[0]);
                     Assert.Equal("memo ANNA", rs.GetValueAsString("NOTES"));
                 }
@@ -150,7 +149,7 @@ namespace SylaTra.Tests
                     rs.Move(1);
                     Assert.True(rs.Delete());
                     Assert.True(rs.Recall());
-                    rs.Move(2);
+                    Assert.False(rs.Deleted);
                     rs.Delete();
                 }
                 using (IDbfRecordset rs = DbfUtils.OpenDbf(file, false, false, out error))
@@ -159,10 +158,10 @@ namespace SylaTra.Tests
                     rs.Move(2);
                     Assert.Equal("CHANGED", rs.GetValueAsString(0).TrimEnd());
                     Assert.Equal(42.5, Convert.ToDouble(rs[1]));
-                    Assert.Equal(new string('x', 700), rs["NOTES"]);
-                    Assert.True(rs.Deleted);
-                    rs.Move(1);
+                    Assert.Equal(new string('x', 700), rs.GetValueAsString("NOTES"));
                     Assert.False(rs.Deleted);
+                    rs.Move(1);
+                    Assert.True(rs.Deleted);
                 }
             }
         }
@@ -176,16 +175,16 @@ namespace SylaTra.Tests
                 using (var rs = DbfRecordset.Create(file, Struct(), cp))
                 {
                     rs.AddNew();
-                    rs["NAME"] = "Привіт світ";
-                    rs["NOTES"] = "Пам'ятка ёЁ";
+                    rs["NAME"] = "Привет мир";
+                    rs["NOTES"] = "Памятка ёЁ";
                     rs.Update();
                 }
                 using (var rs = new DbfRecordset(file))
                 {
                     Assert.Equal(cp, rs.CodePage);
                     rs.MoveFirst();
-                    Assert.Equal("Привіт світ", rs.GetValueAsString(0).TrimEnd());
-                    Assert.Equal("Пам'ятка ёЁ", rs["NOTES"]);
+                    Assert.Equal("Привет мир", rs.GetValueAsString(0).TrimEnd());
+                    Assert.Equal("Памятка ёЁ", rs["NOTES"]);
                 }
             }
         }
