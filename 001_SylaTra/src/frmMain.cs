@@ -81,14 +81,18 @@ namespace SylaTra
 
         #region Recent files
 
+        /// <summary>
+        /// Fills the list from History; the selected file stays selected.
+        /// </summary>
         internal void LoadFiles()
         {
+            string selected = SelectedFile;
             lvFiles.Items.Clear();
             List<string> files = History.GetRecentFiles();
             if (files == null)
                 return;
             foreach (string file in files)
-                lvFiles.Items.Add(file);
+                lvFiles.Items.Add(file).Selected = file == selected;
         }
 
         string SelectedFile
@@ -241,58 +245,140 @@ namespace SylaTra
 
         private void mnuAddRecord_Click(object sender, EventArgs e)
         {
+            if (CurrentTable == null)
+                return;
+            IDbfRecordset rs = CurrentTable.RecordSet;
+            rs.AddNew();
+            rs.Update();
+            int recNo = rs.AbsolutePosition;
+            CurrentTable.RefreshData();
+            CurrentTable.SelectRecord(recNo);
         }
 
         private void mnuEditRecord_Click(object sender, EventArgs e)
         {
+            if (CurrentTable != null)
+                CurrentTable.EditRecord();
         }
 
         private void mnuDeleteRecord_Click(object sender, EventArgs e)
         {
+            if (CurrentTable != null && CurrentTable.MoveToCurrent())
+            {
+                CurrentTable.RecordSet.Delete();
+                CurrentTable.RefreshData();
+            }
         }
 
         private void mnuRecoveryRecord_Click(object sender, EventArgs e)
         {
+            if (CurrentTable != null && CurrentTable.MoveToCurrent())
+            {
+                CurrentTable.RecordSet.Recall();
+                CurrentTable.RefreshData();
+            }
         }
 
         private void mnuRefresh_Click(object sender, EventArgs e)
         {
+            if (CurrentTable != null)
+                CurrentTable.RefreshData();
         }
 
         private void mnuFilter_Click(object sender, EventArgs e)
         {
+            if (CurrentTable != null)
+                CurrentTable.ShowFilter();
         }
 
         private void mnuColumns_Click(object sender, EventArgs e)
         {
+            if (CurrentTable == null)
+                return;
+            List<DbfFieldInfo> fields = CurrentTable.RecordSet.Fields;
+            using (frmColumns frm = new frmColumns(fields))
+            {
+                if (Ask(frm, this) != DialogResult.OK)
+                    return;
+                for (int i = 0; i < fields.Count; i++)
+                    fields[i].Visible = frm.lstFields.GetItemChecked(i);
+            }
+            CurrentTable.RefreshData();
         }
 
         private void mnuPrintData_Click(object sender, EventArgs e)
         {
+            if (CurrentTable == null)
+                return;
+            using (PrintPreviewDialog frm = new PrintPreviewDialog())
+            {
+                frm.Document = CurrentTable.GetPrintDocument();
+                Ask(frm, this);
+            }
         }
 
         private void mnuPack_Click(object sender, EventArgs e)
         {
+            if (CurrentTable == null)
+                return;
+            CurrentTable.RecordSet.Pack();
+            CurrentTable.RefreshData();
         }
 
         private void mnuZap_Click(object sender, EventArgs e)
         {
+            if (CurrentTable == null || Ask("Remove all records from the table?", MessageBoxButtons.OKCancel) != DialogResult.OK)
+                return;
+            CurrentTable.RecordSet.Zap();
+            CurrentTable.RefreshData();
         }
 
         private void mnuAddIndex_Click(object sender, EventArgs e)
         {
+            if (CurrentTable != null)
+                SaveIndex(null);
         }
 
         private void mnuEditIndex_Click(object sender, EventArgs e)
         {
+            if (CurrentTable != null && CurrentTable.SelectedTag != null)
+                SaveIndex(CurrentTable.SelectedTag);
+        }
+
+        /// <summary>
+        /// Shows frmIndex, filled from tag when it edits one; OK creates the index in its place.
+        /// </summary>
+        void SaveIndex(TagInfo tag)
+        {
+            IDbfRecordset rs = CurrentTable.RecordSet;
+            using (frmIndex frm = new frmIndex(rs))
+            {
+                if (tag != null)
+                    frm.Index = new IndexItem { Name = tag.Name, Expression = tag.Expression, ForExpression = tag.ForExpression, Ascend = tag.Ascend };
+                if (Ask(frm, this) != DialogResult.OK)
+                    return;
+                IndexItem index = frm.Index;
+                if (tag != null)
+                    rs.DeleteIndex(tag.Name);
+                rs.CreateIndex(index.Name, index.Expression, index.ForExpression, index.Ascend);
+            }
+            CurrentTable.LoadIndexes();
         }
 
         private void mnuDeleteIndex_Click(object sender, EventArgs e)
         {
+            if (CurrentTable == null || CurrentTable.SelectedTag == null)
+                return;
+            CurrentTable.RecordSet.DeleteIndex(CurrentTable.SelectedTag.Name);
+            CurrentTable.LoadIndexes();
         }
 
         private void mnuReBuildIndexs_Click(object sender, EventArgs e)
         {
+            if (CurrentTable == null)
+                return;
+            CurrentTable.RecordSet.Reindex();
+            CurrentTable.RefreshData();
         }
 
         #endregion

@@ -20,13 +20,13 @@ namespace SylaTra
         private IContainer components;
         private CheckBox chSort;
         private SplitContainerExt splitContainerExt1;
-        private Button btnApply;
+        internal Button btnApply;
         private SplitContainer splitContainer1;
         private RichTextBox txtExpression;
         private Label lblExpr;
         private RichTextBox txtForExpression;
         private Label lblForExpr;
-        private ucFilterAssist ucFilterAssist1;
+        internal ucFilterAssist ucFilterAssist1;
         private ErrorProvider _errorProvider;
         /// <summary>
         /// Signature of OnFilterApply; the handler receives a new IndexItem built from the trimmed,

@@ -138,9 +138,9 @@ namespace SylaTra
         private System.Windows.Forms.TabControl tabAssist;
         private System.Windows.Forms.TabPage pageFields;
         private System.Windows.Forms.TabPage pageFunctions;
-        private SylaTra.TreeViewExt trvFields;
-        private SylaTra.TreeViewExt trFunctions;
-        private System.Windows.Forms.Button btnTransferSort;
+        internal SylaTra.TreeViewExt trvFields;
+        internal SylaTra.TreeViewExt trFunctions;
+        internal System.Windows.Forms.Button btnTransferSort;
         private System.Windows.Forms.Button btnExpr;
     }
 }

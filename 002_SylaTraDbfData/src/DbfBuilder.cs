@@ -763,7 +763,7 @@ namespace SylaTra.DbfData
             string _currentPath = Path.GetDirectoryName(tb.FileName);
             string _justName = Path.GetFileNameWithoutExtension(tb.FileName);
 
-            string indexName = String.Format("{0}\\{1}.{2}", _currentPath, _justName, tb.RecordsetType == DbfRecordsetType.DbfFptCdx ? "cdx" : "ntx");
+            string indexName = Path.Combine(_currentPath, _justName + (tb.RecordsetType == DbfRecordsetType.DbfFptCdx ? ".cdx" : ".ntx"));
             if (File.Exists(indexName))
             {
                 allNames.Add(indexName);
@@ -803,7 +803,7 @@ namespace SylaTra.DbfData
                 {
                     string ext = Path.GetExtension(s);
                     // Each temp file takes the original base name but keeps its own extension.
-                    string name = String.Format("{0}\\{1}{2}", _currentPath, _justName, ext);
+                    string name = Path.Combine(_currentPath, _justName + ext);
                     if (File.Exists(name))
                     {
                         string nameBak = String.Format("{0}.bak", name);

@@ -372,8 +372,8 @@ namespace SylaTra.DbfData
 		}
 
 		/// <summary>
-		/// Writes the pages of one tree after the pages already in the list and returns the
-		/// offset of its root; ulBase is the file offset of pages[0].
+		/// Adds the pages of one tree to the list and returns the offset of its root; ulBase is the
+		/// file offset of the first page it adds.
 		/// </summary>
 		private static uint WriteTree(List<byte[]> pages, uint ulBase, List<DbfOrderKey> keys, int keyLen, byte bPad)
 		{
@@ -449,9 +449,10 @@ namespace SylaTra.DbfData
 			}
 			// Branch levels up to the root
 			int maxItems = DbfConst.CDX_INT_FREESPACE / (keyLen + 8);
+			int iFirst = pages.Count;
 			while (true)
 			{
-				uint first = ulBase + (uint)pages.Count * DbfConst.CDX_PAGELEN;
+				uint first = ulBase + (uint)(pages.Count - iFirst) * DbfConst.CDX_PAGELEN;
 				for (int i = 0; i < level.Count; i++)
 				{
 					PutLE(level[i], 4, i == 0 ? DbfConst.CDX_DUMMYNODE : first + (uint)(i - 1) * DbfConst.CDX_PAGELEN, 4);
@@ -513,17 +514,17 @@ namespace SylaTra.DbfData
 		private void WriteBag(CDXBAG pIndex)
 		{
 			List<byte[]> pages = new List<byte[]>();
-			pages.Add(null);
+			uint ulPos = DbfConst.CDX_HEADERLEN;
 			List<DbfOrderKey> tagKeys = new List<DbfOrderKey>();
 			foreach (DbfOrder order in pIndex.lpTags)
 			{
-				uint ulHeader = (uint)pages.Count * DbfConst.CDX_PAGELEN;
-				pages.Add(null);
+				uint ulHeader = ulPos;
 				List<byte[]> tree = new List<byte[]>();
 				uint ulRoot = WriteTree(tree, ulHeader + DbfConst.CDX_HEADERLEN, order.Keys, order.KeyLen, (byte)(order.KeyType == 'C' ? ' ' : 0));
 				int options = DbfConst.CDX_TYPE_COMPACT | DbfConst.CDX_TYPE_COMPOUND | (order.ForExpr != null ? DbfConst.CDX_TYPE_FORFILTER : 0);
-				pages[pages.Count - 1] = TagHeader(ulRoot, order.KeyLen, options, order.Ascend, order.KeyExpr, order.ForExpr);
+				pages.Add(TagHeader(ulRoot, order.KeyLen, options, order.Ascend, order.KeyExpr, order.ForExpr));
 				pages.AddRange(tree);
+				ulPos += DbfConst.CDX_HEADERLEN + (uint)tree.Count * DbfConst.CDX_PAGELEN;
 				byte[] name = new byte[DbfConst.CDX_MAXTAGNAMELEN];
 				byte[] text = System.Text.Encoding.Default.GetBytes(order.TagName);
 				for (int i = 0; i < name.Length; i++)
@@ -533,9 +534,9 @@ namespace SylaTra.DbfData
 				tagKeys.Add(new DbfOrderKey(name, ulHeader));
 			}
 			tagKeys.Sort(DbfOrders.CompareKeys);
-			uint ulStructRoot = WriteTree(pages, 0, tagKeys, DbfConst.CDX_MAXTAGNAMELEN, (byte)' ');
-			pages[0] = TagHeader(ulStructRoot, DbfConst.CDX_MAXTAGNAMELEN,
-				DbfConst.CDX_TYPE_COMPACT | DbfConst.CDX_TYPE_COMPOUND | DbfConst.CDX_TYPE_STRUCTURE, true, null, null);
+			uint ulStructRoot = WriteTree(pages, ulPos, tagKeys, DbfConst.CDX_MAXTAGNAMELEN, (byte)' ');
+			pages.Insert(0, TagHeader(ulStructRoot, DbfConst.CDX_MAXTAGNAMELEN,
+				DbfConst.CDX_TYPE_COMPACT | DbfConst.CDX_TYPE_COMPOUND | DbfConst.CDX_TYPE_STRUCTURE, true, null, null));
 			using (FileStream fs = new FileStream(pIndex.FileName, FileMode.Create, FileAccess.Write))
 			{
 				foreach (byte[] page in pages)

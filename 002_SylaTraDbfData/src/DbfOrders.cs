@@ -37,6 +37,11 @@ namespace SylaTra.DbfData
 		public DbfModule ForModule;
 		public List<DbfOrderKey> Keys = new List<DbfOrderKey>();
 		/// <summary>
+		/// Top and bottom scope: only keys from ScopeTop to ScopeBottom (by prefix) are visited.
+		/// </summary>
+		public byte[] ScopeTop, ScopeBottom;
+		public object ScopeTopValue, ScopeBottomValue;
+		/// <summary>
 		/// The driver's index file this order lives in.
 		/// </summary>
 		public object Bag;
@@ -317,71 +322,104 @@ namespace SylaTra.DbfData
 
 		#region Moves in key order
 		/// <summary>
-		/// Physical index of a logical position (and back): a descending order reads backwards.
+		/// Physical range [lo, hi) of Current.Keys inside the top and bottom scopes. For a
+		/// descending order the top scope is the high end.
 		/// </summary>
-		private int Phys(int iPos)
+		private void Range(out int lo, out int hi)
 		{
-			return Current.Ascend ? iPos : Current.Keys.Count - 1 - iPos;
+			List<DbfOrderKey> keys = Current.Keys;
+			byte[] low = Current.Ascend ? Current.ScopeTop : Current.ScopeBottom;
+			byte[] high = Current.Ascend ? Current.ScopeBottom : Current.ScopeTop;
+			lo = low == null ? 0 : LowerBound(keys, low, false);
+			hi = high == null ? keys.Count : LowerBound(keys, high, true);
+			if (hi < lo)
+			{
+				hi = lo;
+			}
 		}
 
 		/// <summary>
-		/// Logical position of the current record. When it is not in the order (FOR, or EOF) the
-		/// result is where it would stand and fExact is false; EOF stands after the last key.
+		/// Physical index of a logical position: a descending order reads backwards.
 		/// </summary>
-		private int CurrentPos(out bool fExact)
+		private int Phys(int iPos, int lo, int hi)
+		{
+			return Current.Ascend ? lo + iPos : hi - 1 - iPos;
+		}
+
+		/// <summary>
+		/// Logical position of the current record. When it is not in the order (FOR, scope, EOF)
+		/// the result is the position it stands just before and fExact is false; EOF stands
+		/// after the last key.
+		/// </summary>
+		private int CurrentPos(int lo, int hi, out bool fExact)
 		{
 			List<DbfOrderKey> keys = Current.Keys;
 			fExact = false;
 			if (!pArea.fPositioned || pArea.ulRecNo > pArea.ulRecCount)
 			{
-				return keys.Count;
+				return hi - lo;
 			}
+			int i;
 			if (iCurKey >= 0 && iCurKey < keys.Count && keys[iCurKey].RecNo == pArea.ulRecNo)
 			{
+				i = iCurKey;
 				fExact = true;
-				return Phys(iCurKey);
 			}
-			byte[] key = RecordKey(Current);
-			int i;
-			if (key == null)
+			else
 			{
-				// Not in the order: stand where its key would be.
-				key = KeyBytes(Current, pArea.Eval(Current.KeyModule), false);
+				byte[] key = RecordKey(Current);
+				if (key == null)
+				{
+					// Not in the order: stand where its key would be.
+					key = KeyBytes(Current, pArea.Eval(Current.KeyModule), false);
+				}
+				i = keys.BinarySearch(new DbfOrderKey(key, pArea.ulRecNo), Comparer<DbfOrderKey>.Create(CompareKeys));
+				fExact = i >= 0;
+				if (fExact)
+				{
+					iCurKey = i;
+				}
+				else
+				{
+					i = ~i;
+				}
 			}
-			i = keys.BinarySearch(new DbfOrderKey(key, pArea.ulRecNo), Comparer<DbfOrderKey>.Create(CompareKeys));
-			if (i >= 0)
+			if (fExact && i >= lo && i < hi)
 			{
-				fExact = true;
-				iCurKey = i;
-				return Phys(i);
+				return Current.Ascend ? i - lo : hi - 1 - i;
 			}
-			i = ~i;
-			// The record stands just before physical key i.
-			return Current.Ascend ? i : keys.Count - i;
+			fExact = false;
+			int iPos = Current.Ascend ? i - lo : hi - i;
+			return Math.Max(0, Math.Min(hi - lo, iPos));
 		}
 
 		/// <summary>
 		/// Goes to the key at a logical position; out of range goes to EOF.
 		/// </summary>
-		private bool GoPos(int iPos)
+		private bool GoPos(int iPos, int lo, int hi)
 		{
-			List<DbfOrderKey> keys = Current.Keys;
-			if (iPos < 0 || iPos >= keys.Count)
+			if (iPos < 0 || iPos >= hi - lo)
 			{
 				iCurKey = -1;
 				return pArea.GoTo(0);
 			}
-			int i = Phys(iPos);
-			bool rc = pArea.GoTo(keys[i].RecNo);
+			int i = Phys(iPos, lo, hi);
+			bool rc = pArea.GoTo(Current.Keys[i].RecNo);
 			iCurKey = i;
 			return rc;
 		}
 
 		public bool GoTop()
 		{
+			if (!pArea.GoCold())
+			{
+				return false;
+			}
+			int lo, hi;
+			Range(out lo, out hi);
 			pArea.fTop = true;
 			pArea.fBottom = false;
-			if (!GoPos(0))
+			if (!GoPos(0, lo, hi))
 			{
 				return false;
 			}
@@ -390,10 +428,15 @@ namespace SylaTra.DbfData
 
 		public bool GoBottom()
 		{
-			pArea.GoCold();
+			if (!pArea.GoCold())
+			{
+				return false;
+			}
+			int lo, hi;
+			Range(out lo, out hi);
 			pArea.fTop = false;
 			pArea.fBottom = true;
-			if (!GoPos(Current.Keys.Count - 1))
+			if (!GoPos(hi - lo - 1, lo, hi))
 			{
 				return false;
 			}
@@ -410,18 +453,20 @@ namespace SylaTra.DbfData
 			{
 				return false;
 			}
+			int lo, hi;
+			Range(out lo, out hi);
 			bool fExact;
-			int iPos = CurrentPos(out fExact);
-			int iCount = Current.Keys.Count;
+			int iPos = CurrentPos(lo, hi, out fExact);
+			int iCount = hi - lo;
 			int iNew;
-			if (fExact || iPos >= iCount)
+			if (fExact || lToSkip < 0)
 			{
 				iNew = iPos + lToSkip;
 			}
 			else
 			{
-				// A record not in the order sits between iPos - 1 and iPos.
-				iNew = lToSkip > 0 ? iPos + lToSkip - 1 : iPos + lToSkip;
+				// A record not in the order stands just before iPos.
+				iNew = iPos + lToSkip - 1;
 			}
 			if (iPos >= iCount && lToSkip > 0)
 			{
@@ -429,11 +474,11 @@ namespace SylaTra.DbfData
 			}
 			if (iNew < 0)
 			{
-				bool rc = GoPos(0);
+				bool rc = GoPos(0, lo, hi);
 				pArea.fBof = true;
 				return rc;
 			}
-			return GoPos(iNew);
+			return GoPos(iNew, lo, hi);
 		}
 
 		/// <summary>
@@ -451,28 +496,25 @@ namespace SylaTra.DbfData
 				throw new DbfException(DbfErrorMessage.TableHasNoIndexOrderSet);
 			}
 			List<DbfOrderKey> keys = Current.Keys;
+			int lo, hi;
+			Range(out lo, out hi);
 			byte[] seekKey = KeyBytes(Current, value, true);
-			// First key >= seek key and first key > seek key (by prefix)
-			int lo = LowerBound(keys, seekKey, false);
-			int hi = LowerBound(keys, seekKey, true);
-			bool fFound = lo < hi;
-			int iPos;
-			bool fLast = Current.Ascend ? fFindLast : !fFindLast;
+			// Keys equal to the seek key (by prefix), inside the scopes
+			int first = Math.Max(lo, LowerBound(keys, seekKey, false));
+			int last = Math.Min(hi, LowerBound(keys, seekKey, true));
+			bool fFound = first < last;
+			int i;
 			if (fFound)
 			{
-				iPos = fLast ? hi - 1 : lo;
+				i = (Current.Ascend == fFindLast) ? last - 1 : first;
 			}
 			else
 			{
 				// The next key in the order's direction.
-				iPos = Current.Ascend ? lo : lo - 1;
+				i = Current.Ascend ? first : Math.Min(first, hi) - 1;
 			}
-			iPos = Current.Ascend ? iPos : keys.Count - 1 - iPos;
-			if (!fFound && !fSoftSeek)
-			{
-				iPos = -1;
-			}
-			if (!GoPos(iPos))
+			int iPos = (fFound || fSoftSeek) ? (Current.Ascend ? i - lo : hi - 1 - i) : -1;
+			if (!GoPos(iPos, lo, hi))
 			{
 				return false;
 			}
@@ -485,7 +527,7 @@ namespace SylaTra.DbfData
 				fFound = !pArea.fEof && iCurKey >= 0 && ComparePrefix(keys[iCurKey].Key, seekKey) == 0;
 				if (!fFound && !fSoftSeek)
 				{
-					GoPos(-1);
+					GoPos(-1, lo, hi);
 				}
 			}
 			pArea.fFound = fFound;
@@ -522,8 +564,10 @@ namespace SylaTra.DbfData
 				return pArea.fEof ? 0 : (int)pArea.ulRecNo;
 			}
 			pArea.GoCold();
+			int lo, hi;
+			Range(out lo, out hi);
 			bool fExact;
-			int iPos = CurrentPos(out fExact);
+			int iPos = CurrentPos(lo, hi, out fExact);
 			return fExact ? iPos + 1 : 0;
 		}
 
@@ -534,7 +578,9 @@ namespace SylaTra.DbfData
 				return (int)pArea.RecCount;
 			}
 			pArea.GoCold();
-			return Current.Keys.Count;
+			int lo, hi;
+			Range(out lo, out hi);
+			return hi - lo;
 		}
 
 		/// <summary>
@@ -547,7 +593,9 @@ namespace SylaTra.DbfData
 				return pArea.GoTo(ulKeyNo);
 			}
 			pArea.GoCold();
-			return GoPos((int)ulKeyNo - 1);
+			int lo, hi;
+			Range(out lo, out hi);
+			return GoPos((int)ulKeyNo - 1, lo, hi);
 		}
 		#endregion
 
@@ -598,6 +646,33 @@ namespace SylaTra.DbfData
 					break;
 				case DbfConst.DBOI_KEYCOUNT:
 					pInfo.itmResult = order == null ? 0 : order.Keys.Count;
+					break;
+				case DbfConst.DBOI_SCOPETOP:
+				case DbfConst.DBOI_SCOPEBOTTOM:
+				case DbfConst.DBOI_SCOPETOPCLEAR:
+				case DbfConst.DBOI_SCOPEBOTTOMCLEAR:
+					if (order == null)
+					{
+						pInfo.itmResult = null;
+						return index >= DbfConst.DBOI_SCOPETOPCLEAR;
+					}
+					bool fTop = index == DbfConst.DBOI_SCOPETOP || index == DbfConst.DBOI_SCOPETOPCLEAR;
+					pInfo.itmResult = fTop ? order.ScopeTopValue : order.ScopeBottomValue;
+					if (index >= DbfConst.DBOI_SCOPETOPCLEAR || pInfo.itmNewVal != null)
+					{
+						object value = index >= DbfConst.DBOI_SCOPETOPCLEAR ? null : pInfo.itmNewVal;
+						byte[] key = value == null ? null : KeyBytes(order, value, true);
+						if (fTop)
+						{
+							order.ScopeTopValue = value;
+							order.ScopeTop = key;
+						}
+						else
+						{
+							order.ScopeBottomValue = value;
+							order.ScopeBottom = key;
+						}
+					}
 					break;
 				default:
 					pInfo.itmResult = null;

@@ -80,12 +80,44 @@ namespace SylaTra.DbfData
             descend = buffer[280];
             unknown2 = buffer[281];
             for_expr = rddFuncs.ToString(buffer, 282, 256);
-            tag_name = rddFuncs.ToString(buffer, 538, 256);
-            custom = buffer[539];
+            tag_name = rddFuncs.ToString(buffer, 538, NtxConst.NTX_MAX_TAGNAME + 2);
+            custom = buffer[550];
 
             // The trailing area is never decoded, so it is reset to null on every reload rather
             // than keeping bytes from an earlier buffer.
             unused = null;
+        }
+
+        /// <summary>
+        /// Encodes page 0 at the offsets SetBuffer reads; the area after custom stays zero.
+        /// </summary>
+        public byte[] GetBuffer()
+        {
+            byte[] buffer = new byte[NtxConst.NTXBLOCKSIZE];
+            rddFuncs.PutLEUint16(buffer, 0, type);
+            rddFuncs.PutLEUint16(buffer, 2, version);
+            rddFuncs.PutLEUInt32(buffer, 4, (int)root);
+            rddFuncs.PutLEUInt32(buffer, 8, (int)next_page);
+            rddFuncs.PutLEUint16(buffer, 12, item_size);
+            rddFuncs.PutLEUint16(buffer, 14, key_size);
+            rddFuncs.PutLEUint16(buffer, 16, key_dec);
+            rddFuncs.PutLEUint16(buffer, 18, max_item);
+            rddFuncs.PutLEUint16(buffer, 20, half_page);
+            PutString(buffer, 22, key_expr, NtxConst.NTX_MAX_KEY - 1);
+            buffer[278] = unique;
+            buffer[279] = unknown1;
+            buffer[280] = descend;
+            buffer[281] = unknown2;
+            PutString(buffer, 282, for_expr, NtxConst.NTX_MAX_EXP - 1);
+            PutString(buffer, 538, tag_name, NtxConst.NTX_MAX_TAGNAME);
+            buffer[550] = custom;
+            return buffer;
+        }
+
+        static void PutString(byte[] buffer, int offset, string text, int maxLen)
+        {
+            byte[] b = rddFuncs.StringToBytes(text ?? "");
+            Array.Copy(b, 0, buffer, offset, Math.Min(b.Length, maxLen));
         }
 
         public static int NTXHEADER_size

@@ -96,7 +96,7 @@ namespace SylaTra.Tests
         /// <summary>
         /// Raises a control's event as a user's mouse does, through its protected On... method.
         /// </summary>
-        protected static void Raise(Control control, string onEvent, EventArgs e)
+        protected static void Raise(object control, string onEvent, EventArgs e)
         {
             control.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
                 .Invoke(control, new object[] { e });
