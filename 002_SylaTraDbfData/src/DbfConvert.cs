@@ -145,8 +145,8 @@ namespace SylaTra.DbfData
 
     private static void FillFieldsForTables(string fullDbcPath, DbfRecordset dbc, List<DbcTableInfo> tablesInfo)
     {
-      // The trailing separator is needed because table paths are joined by plain concatenation.
-      string path = Path.GetDirectoryName(fullDbcPath) + Path.DirectorySeparatorChar;
+      // The trailing backslash is needed because table paths are joined by plain concatenation.
+      string path = Path.GetDirectoryName(fullDbcPath) + "\\";
       for (int i = 0; i < tablesInfo.Count; i++)
       {
         FillFieldList(path, dbc, tablesInfo[i]);

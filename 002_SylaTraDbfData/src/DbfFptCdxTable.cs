@@ -187,16 +187,16 @@ namespace SylaTra.DbfData
 			}
 		}
 
-		private CDXBAG OpenBag(string fileName, bool fProduction)
+		private CDXBAG OpenBag(string fileName)
 		{
 			CDXBAG pIndex = new CDXBAG();
 			pIndex.FileName = fileName;
-			pIndex.fProduction = fProduction;
+			pIndex.fProduction = string.Compare(Path.GetFullPath(fileName), Path.GetFullPath(ProductionName()), StringComparison.OrdinalIgnoreCase) == 0;
 			if (File.Exists(fileName) && new FileInfo(fileName).Length > 0)
 			{
 				ReadBag(pIndex);
 			}
-			if (fProduction)
+			if (pIndex.fProduction)
 			{
 				lpIndexes.Insert(0, pIndex);
 			}
@@ -582,7 +582,7 @@ namespace SylaTra.DbfData
 				tagName = tagName.Substring(0, DbfConst.CDX_MAXTAGNAMELEN);
 			}
 			DbfOrder order = orders.NewOrder(tagName, keyExpr, forExpr, ascend, DefaultKeyLen, DefaultKeyDec);
-			CDXBAG pIndex = FindBag(fileName) ?? OpenBag(fileName, string.IsNullOrEmpty(indexFile));
+			CDXBAG pIndex = FindBag(fileName) ?? OpenBag(fileName);
 			order.Bag = pIndex;
 			orders.Build(order);
 			int i = pIndex.lpTags.FindIndex(t => t.TagName == tagName);
@@ -643,7 +643,7 @@ namespace SylaTra.DbfData
 				}
 				throw new DbfException(string.Format("Index file {0} not found.", fileName));
 			}
-			CDXBAG pIndex = OpenBag(fileName, string.Compare(Path.GetFullPath(fileName), Path.GetFullPath(ProductionName()), StringComparison.OrdinalIgnoreCase) == 0);
+			CDXBAG pIndex = OpenBag(fileName);
 			if (orders.Current == null && pIndex.lpTags.Count > 0 && !string.IsNullOrEmpty(indexFile))
 			{
 				orders.SetOrderTo(pIndex.lpTags[0]);
@@ -694,7 +694,7 @@ namespace SylaTra.DbfData
 			bool rc = base.Open(pOpenInfo);
 			if (rc && Session.AutoOpenIndex && File.Exists(ProductionName()))
 			{
-				OpenBag(ProductionName(), true);
+				OpenBag(ProductionName());
 			}
 			return rc;
 		}

@@ -322,6 +322,29 @@ namespace SylaTra.DbfData
 
 		#region Moves in key order
 		/// <summary>
+		/// Before a move: a pending relation is resolved (an explicit move fMove drops one that
+		/// is not scoped, as GoTo does) so its scope is in place, and pending edits are written.
+		/// </summary>
+		private bool Ready(bool fMove)
+		{
+			if (pArea.lpdbPendingRel != null)
+			{
+				if (!fMove || pArea.lpdbPendingRel.isScoped)
+				{
+					if (!pArea.ForceRel())
+					{
+						return false;
+					}
+				}
+				else
+				{
+					pArea.lpdbPendingRel = null;
+				}
+			}
+			return pArea.GoCold();
+		}
+
+		/// <summary>
 		/// Physical range [lo, hi) of Current.Keys inside the top and bottom scopes. For a
 		/// descending order the top scope is the high end.
 		/// </summary>
@@ -411,7 +434,7 @@ namespace SylaTra.DbfData
 
 		public bool GoTop()
 		{
-			if (!pArea.GoCold())
+			if (!Ready(true))
 			{
 				return false;
 			}
@@ -428,7 +451,7 @@ namespace SylaTra.DbfData
 
 		public bool GoBottom()
 		{
-			if (!pArea.GoCold())
+			if (!Ready(true))
 			{
 				return false;
 			}
@@ -449,7 +472,7 @@ namespace SylaTra.DbfData
 		/// </summary>
 		public bool SkipRaw(int lToSkip)
 		{
-			if (!pArea.GoCold())
+			if (!Ready(false))
 			{
 				return false;
 			}
@@ -487,7 +510,7 @@ namespace SylaTra.DbfData
 		/// </summary>
 		public bool Seek(object value, bool fSoftSeek, bool fFindLast)
 		{
-			if (!pArea.GoCold())
+			if (!Ready(true))
 			{
 				return false;
 			}
@@ -563,7 +586,7 @@ namespace SylaTra.DbfData
 			{
 				return pArea.fEof ? 0 : (int)pArea.ulRecNo;
 			}
-			pArea.GoCold();
+			Ready(false);
 			int lo, hi;
 			Range(out lo, out hi);
 			bool fExact;
@@ -577,7 +600,7 @@ namespace SylaTra.DbfData
 			{
 				return (int)pArea.RecCount;
 			}
-			pArea.GoCold();
+			Ready(false);
 			int lo, hi;
 			Range(out lo, out hi);
 			return hi - lo;
@@ -592,7 +615,7 @@ namespace SylaTra.DbfData
 			{
 				return pArea.GoTo(ulKeyNo);
 			}
-			pArea.GoCold();
+			Ready(true);
 			int lo, hi;
 			Range(out lo, out hi);
 			return GoPos((int)ulKeyNo - 1, lo, hi);

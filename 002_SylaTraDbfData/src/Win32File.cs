@@ -292,7 +292,9 @@ namespace SylaTra.DbfData
 					}
 					catch(IOException)
 					{
-
+						// Mono refuses every lock on a stream opened read-only; such a handle
+						// never writes, so it goes on without the lock rather than wait forever.
+						fRtn = mReadonly;
 					}
 					break;
 				case 1:

@@ -141,6 +141,9 @@ namespace SylaTra.Tests
                 Assert.Equal(2, rs.AbsolutePosition);
                 Assert.False(rs.Seek(new DateTime(1999, 1, 1)));
                 Assert.True(rs.Eof);
+                rs.CreateIndex("FIRST", "NAME", null, 1, 0);
+                Assert.True(rs.Seek("DZZ"));
+                Assert.Equal(4, rs.AbsolutePosition);
             }
         }
 
@@ -280,11 +283,13 @@ namespace SylaTra.Tests
                 Assert.Equal(new[] { "BYNAME", "MYTMP" }, rs.Indexes.Select(t => t.Name));
                 rs.IndexesClear();
                 Assert.Equal(new[] { "BYNAME" }, rs.Indexes.Select(t => t.Name));
-                rs.CreateAndUseTmpIndex("UPPER(NAME)", "");
-                Assert.Equal(2, rs.Indexes.Count);
+                rs.CreateAndUseTmpIndex("T2", "UPPER(NAME)", "");
+                Assert.Equal(new[] { "BYNAME", "T2" }, rs.Indexes.Select(t => t.Name));
+                string tmp = (string)typeof(DbfRecordset).GetField("_TmpIndexFileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(rs);
+                Assert.True(File.Exists(tmp));
                 rs.Close();
+                Assert.False(File.Exists(tmp));
             }
-            Assert.Empty(Directory.GetFiles(Path.GetTempPath(), "*.cdx").Where(f => File.GetLastWriteTimeUtc(f) > DateTime.UtcNow.AddSeconds(-30) && f.Contains("\\")));
             using (var rs = new DbfRecordset(file, false, false))
                 Assert.Equal(new[] { "BYNAME" }, rs.Indexes.Select(t => t.Name));
         }
@@ -315,7 +320,7 @@ namespace SylaTra.Tests
             List<DbfCheckInfo> messages;
             Assert.Equal(CheckInfoType.Error, b.CheckStructure(out messages) & CheckInfoType.Error);
             Assert.Equal(new[] { CheckInfo.IndexKeyExpressionEmpty, CheckInfo.IndexKeyExpressionSyntaxError, CheckInfo.IndexForExpressionTypeError },
-                messages.Select(m => m.Info));
+                messages.Select(m => m.Info).ToArray());
         }
 
         [Fact]

@@ -162,40 +162,41 @@ namespace SylaTra.Tests
         [Fact]
         public void RelationMovesTheChild()
         {
-            string child = Path.Combine(dir, "child.dbf");
             var fields = new List<DbfFieldInfo> {
                 new DbfFieldInfo("KEY", DbfFieldType.Character, 20),
                 new DbfFieldInfo("INFO", DbfFieldType.Character, 10) };
-            using (var c = DbfRecordset.Create(child, fields))
+            foreach (bool ntx in new[] { false, true })
             {
-                string[] keys = { "CLARA", "BORIS", "ANNA", "BORIS" };
-                for (int i = 0; i < keys.Length; i++)
+                string child = Path.Combine(dir, "child" + ntx + ".dbf");
+                using (IDbfRecordset c = ntx ? (IDbfRecordset)NtxRecordset.Create(child, fields) : DbfRecordset.Create(child, fields))
+                using (IDbfRecordset p = ntx ? (IDbfRecordset)new NtxRecordset(Fill(true, "ANNA", "BORIS", "CLARA"), false, false)
+                    : new DbfRecordset(Fill(false, "ANNA", "BORIS", "CLARA"), false, false))
                 {
-                    c.AddNew();
-                    c.Values = new object[] { keys[i], keys[i].Substring(0, 2) + (i + 1) };
-                    c.Update();
-                }
-                c.CreateIndex("KEY", "KEY", null);
-            }
-            using (var p = new DbfRecordset(Fill(false, "ANNA", "BORIS", "CLARA"), false, false))
-            using (var c = new DbfRecordset(child, false, false))
-            {
-                c.Index = "KEY";
-                p.SetRelation(c, "NAME");
-                p.MoveFirst();
-                Assert.Equal("AN3", c.GetValueAsString("INFO").TrimEnd());
-                p.MoveLast();
-                Assert.Equal("CL1", c.GetValueAsString("INFO").TrimEnd());
-                p.ClearRelation();
-                p.MoveFirst();
-                Assert.Equal("CL1", c.GetValueAsString("INFO").TrimEnd());
+                    string[] keys = { "CLARA", "BORIS", "ANNA", "BORIS" };
+                    for (int i = 0; i < keys.Length; i++)
+                    {
+                        c.AddNew();
+                        c.Values = new object[] { keys[i], keys[i].Substring(0, 2) + (i + 1) };
+                        c.Update();
+                    }
+                    c.CreateIndex("KEY", "KEY", null);
+                    c.Index = "KEY";
+                    p.SetRelation(c, "NAME");
+                    p.MoveFirst();
+                    Assert.Equal("AN3", c.GetValueAsString("INFO").TrimEnd());
+                    p.MoveLast();
+                    Assert.Equal("CL1", c.GetValueAsString("INFO").TrimEnd());
+                    p.ClearRelation();
+                    p.MoveFirst();
+                    Assert.Equal("CL1", c.GetValueAsString("INFO").TrimEnd());
 
-                p.SetRelation(c, "NAME", true);
-                p.Move(2);
-                var infos = new List<string>();
-                for (c.MoveFirst(); !c.Eof; c.MoveNext())
-                    infos.Add(c.GetValueAsString("INFO").TrimEnd());
-                Assert.Equal(new[] { "BO2", "BO4" }, infos);
+                    p.SetRelation(c, "NAME", true);
+                    p.Move(2);
+                    var infos = new List<string>();
+                    for (c.MoveFirst(); !c.Eof; c.MoveNext())
+                        infos.Add(c.GetValueAsString("INFO").TrimEnd());
+                    Assert.Equal(new[] { "BO2", "BO4" }, infos);
+                }
             }
         }
 
