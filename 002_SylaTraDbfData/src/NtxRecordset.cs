@@ -462,7 +462,7 @@ namespace SylaTra.DbfData
         }
         public void CreateAndUseTmpIndex(string Expression)
         {
-            CreateAndUseTmpIndex(null, Expression, null, false);
+            CreateAndUseTmpIndex(null, Expression, null, true);
         }
         public void CreateAndUseTmpIndex(string Expression, string ForExpression)
         {

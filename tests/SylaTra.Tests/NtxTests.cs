@@ -259,9 +259,7 @@ namespace SylaTra.Tests
             string file = Fill();
             using (var rs = new NtxRecordset(file, false, false))
             {
-                rs.CreateAndUseTmpIndex("AGE");                     // this form builds descending
-                Assert.Equal(new[] { "clara", "boris", "ANNA", "ERIK", "DORA" }, Names(rs));
-                rs.CreateAndUseTmpIndex("AGE", true);
+                rs.CreateAndUseTmpIndex("AGE");
                 Assert.Equal(new[] { "DORA", "ERIK", "ANNA", "boris", "clara" }, Names(rs));
                 rs.CreateAndUseTmpIndex("AGE", false);
                 Assert.Equal(new[] { "clara", "boris", "ANNA", "ERIK", "DORA" }, Names(rs));
@@ -276,11 +274,20 @@ namespace SylaTra.Tests
                 rs.IndexesClear();
                 Assert.Empty(rs.Indexes);
                 Assert.Equal(names, Names(rs));
+                var before = Directory.GetFiles(Path.GetTempPath(), "*.cdx");
                 rs.CreateAndUseTmpIndex("UPPER(NAME)");
+                // The temporary file is .ntx data under a .cdx name in the temp folder.
+                var tmp = Directory.GetFiles(Path.GetTempPath(), "*.cdx").Except(before).Where(IsNtx).ToList();
+                Assert.Single(tmp);
                 rs.Close();
+                Assert.False(File.Exists(tmp[0]));
             }
-            // The temporary files are .ntx data under a .cdx name in the temp folder.
-            Assert.DoesNotContain(Directory.GetFiles(Path.GetTempPath(), "*.cdx"), f => f.Contains("\\") && File.ReadAllBytes(f).Take(2).SequenceEqual(new byte[] { 6, 0 }));
+        }
+
+        static bool IsNtx(string file)
+        {
+            try { return File.ReadAllBytes(file).Take(2).SequenceEqual(new byte[] { 6, 0 }); }
+            catch (IOException) { return false; }
         }
 
         [Fact]

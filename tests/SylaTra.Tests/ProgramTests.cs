@@ -31,7 +31,7 @@ namespace SylaTra.Tests
             // History keeps its list in the local application data folder: the tests get their own.
             string data = Path.Combine(Path.GetTempPath(), "sylatra-history");
             if (Directory.Exists(data)) Directory.Delete(data, true);
-            Directory.CreateDirectory(data);
+            Directory.CreateDirectory(Path.Combine(data, "data"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(data, "data"));
         }
 
