@@ -409,7 +409,7 @@ namespace SylaTra.DbfData
         /// <param name="IndexName">Index Name</param>
         /// <param name="Expression">Index expression</param>
         /// <param name="ForExpression">For expression</param>
-        /// <param name="Desc">Order flag</param>
+        /// <param name="Desc">Order flag: true sorts ascending, as TagInfo.Ascend</param>
         /// <returns>The new index</returns>
         public TagInfo AppendIndex(string IndexName, string Expression, string ForExpression, bool Desc)
         {
@@ -425,17 +425,17 @@ namespace SylaTra.DbfData
 
         public TagInfo AppendIndex(string IndexName, string Expression, string ForExpression)
         {
-            return AppendIndex(IndexName, Expression, ForExpression, false);
+            return AppendIndex(IndexName, Expression, ForExpression, true);
         }
 
         public TagInfo AppendIndex(string IndexName, string Expression)
         {
-            return AppendIndex(IndexName, Expression, "", false);
+            return AppendIndex(IndexName, Expression, "", true);
         }
 
         public TagInfo AppendIndex(string IndexName)
         {
-            return AppendIndex(IndexName, "", "", false);
+            return AppendIndex(IndexName, "", "", true);
         }
 
         public TagInfo AppendIndex(TagInfo tag)
@@ -450,7 +450,7 @@ namespace SylaTra.DbfData
         /// <param name="IndexName">Index Name</param>
         /// <param name="Expression">Index expression</param>
         /// <param name="ForExpression">For  expression</param>
-        /// <param name="Desc">Order flag</param>
+        /// <param name="Desc">Order flag: true sorts ascending, as TagInfo.Ascend</param>
         /// <returns>The new index</returns>
         public TagInfo InsertIndex(int index, string IndexName, string Expression, string ForExpression, bool Desc)
         {
@@ -468,17 +468,17 @@ namespace SylaTra.DbfData
 
         public TagInfo InsertIndex(int index, string IndexName, string Expression, string ForExpression)
         {
-            return InsertIndex(index, IndexName, Expression, ForExpression, false);
+            return InsertIndex(index, IndexName, Expression, ForExpression, true);
         }
 
         public TagInfo InsertIndex(int index, string IndexName, string Expression)
         {
-            return InsertIndex(index, IndexName, Expression, "", false);
+            return InsertIndex(index, IndexName, Expression, "", true);
         }
 
         public TagInfo InsertIndex(int index, string IndexName)
         {
-            return InsertIndex(index, IndexName, "", "", false);
+            return InsertIndex(index, IndexName, "", "", true);
         }
 
         /// <summary>

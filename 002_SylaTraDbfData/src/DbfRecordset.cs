@@ -140,6 +140,8 @@ namespace SylaTra.DbfData
 		/// Tmp index name
 		/// </summary> 
 		private string _TmpIndexName = "TmpTagOby";
+		// The tag of the temporary index in use, which the caller may have named.
+		private string _TmpIndexTag;
 
         /// <summary>
         /// Recordset type
@@ -817,6 +819,7 @@ namespace SylaTra.DbfData
 
             // Temp file name
             this._TmpIndexFileName = DbfUtils.GetTempFileName("cdx");
+            this._TmpIndexTag = IndexName;
             // See expression and modife if is a big expression.
             object expression = Eval(Expression);
             // Key results longer than 240 characters are cut with LEFT: a 300-character key
@@ -845,7 +848,7 @@ namespace SylaTra.DbfData
             {
                 // The tag is removed from the order list before its file is deleted, so the table
                 // no longer holds the file when it is removed.
-                this.table.OrderDestroy(this._TmpIndexName);
+                this.table.OrderDestroy(this._TmpIndexTag);
                 System.IO.File.Delete(this._TmpIndexFileName);
                 // Clearing the name makes repeated calls, such as Close after IndexesClear, do
                 // nothing.

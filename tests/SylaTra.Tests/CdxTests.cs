@@ -283,15 +283,21 @@ namespace SylaTra.Tests
                 Assert.Equal(new[] { "BYNAME", "MYTMP" }, rs.Indexes.Select(t => t.Name));
                 rs.IndexesClear();
                 Assert.Equal(new[] { "BYNAME" }, rs.Indexes.Select(t => t.Name));
+                var tmpField = typeof(DbfRecordset).GetField("_TmpIndexFileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                 rs.CreateAndUseTmpIndex("T2", "UPPER(NAME)", "");
                 Assert.Equal(new[] { "BYNAME", "T2" }, rs.Indexes.Select(t => t.Name));
-                string tmp = (string)typeof(DbfRecordset).GetField("_TmpIndexFileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(rs);
+                string tmp = (string)tmpField.GetValue(rs);
                 Assert.True(File.Exists(tmp));
+                rs.CreateIndex("BYAGE", "AGE", null);
+                Assert.Equal(new[] { "BYNAME", "BYAGE" }, rs.Indexes.Select(t => t.Name));
+                Assert.False(File.Exists(tmp));
+                rs.CreateAndUseTmpIndex("AGE");
+                tmp = (string)tmpField.GetValue(rs);
                 rs.Close();
                 Assert.False(File.Exists(tmp));
             }
             using (var rs = new DbfRecordset(file, false, false))
-                Assert.Equal(new[] { "BYNAME" }, rs.Indexes.Select(t => t.Name));
+                Assert.Equal(new[] { "BYNAME", "BYAGE" }, rs.Indexes.Select(t => t.Name));
         }
 
         [Fact]

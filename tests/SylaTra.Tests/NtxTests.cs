@@ -296,9 +296,9 @@ namespace SylaTra.Tests
             string file = Path.Combine(dir, "b.dbf");
             var b = new DbfBuilder(file, DbfRecordsetType.DbfDbtNtx);
             foreach (var f in Struct()) b.AppendField(f);
-            b.AppendIndex(new TagInfo("BYNAME", "NAME", null, true));
+            b.AppendIndex("BYNAME", "NAME");
             using (var rs = b.ApplyChanged())
-                Assert.Equal(new[] { "BYNAME" }, rs.Indexes.Select(t => t.Name));
+                Assert.Equal(new[] { "Name='BYNAME' Expression='NAME' For='' Ascend=True" }, rs.Indexes.Select(t => t.ToString()));
             Assert.True(File.Exists(Path.Combine(dir, "BYNAME.ntx")));
         }
 
