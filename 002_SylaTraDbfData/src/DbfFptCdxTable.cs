@@ -183,7 +183,7 @@ namespace SylaTra.DbfData
 			}
 			if (orders.Current != null && !orders.Orders.Contains(orders.Current))
 			{
-				orders.SetOrderTo(null);
+				orders.SetOrderTo((DbfOrder)null);
 			}
 		}
 
@@ -749,44 +749,18 @@ namespace SylaTra.DbfData
 		{
 			return orders.Seek(p2, p1, p3);
 		}
-		/// <summary>
-		/// Null or "" goes back to record order; an unknown name is an error.
-		/// </summary>
 		public override void SetOrderTo(string tagName)
 		{
-			if (string.IsNullOrEmpty(tagName))
-			{
-				orders.SetOrderTo(null);
-				return;
-			}
-			DbfOrder order = orders.Find(tagName);
-			if (order == null)
-			{
-				throw new DbfException(string.Format("Index {0} not found.", tagName));
-			}
-			orders.SetOrderTo(order);
+			orders.SetOrderTo(tagName);
 		}
 		public override void SetOrderTo(string tagName, string cdxFileName)
 		{
 			OrderListAdd(cdxFileName);
 			SetOrderTo(tagName);
 		}
-		/// <summary>
-		/// 0 goes back to record order.
-		/// </summary>
 		public override void SetOrderTo(int tagNumber)
 		{
-			if (tagNumber == 0)
-			{
-				orders.SetOrderTo(null);
-				return;
-			}
-			DbfOrder order = orders.Find(tagNumber);
-			if (order == null)
-			{
-				throw new DbfException(string.Format("Index {0} not found.", tagNumber));
-			}
-			orders.SetOrderTo(order);
+			orders.SetOrderTo(tagNumber);
 		}
 		public override void SetOrderTo(int tagNumber, string cdxFileName)
 		{

@@ -212,6 +212,32 @@ namespace SylaTra.DbfData
 		}
 
 		/// <summary>
+		/// Null or "" goes back to record order; an unknown name is an error.
+		/// </summary>
+		public void SetOrderTo(string tagName)
+		{
+			DbfOrder order = string.IsNullOrEmpty(tagName) ? null : Find(tagName);
+			if (order == null && !string.IsNullOrEmpty(tagName))
+			{
+				throw new DbfException(string.Format("Index {0} not found.", tagName));
+			}
+			SetOrderTo(order);
+		}
+
+		/// <summary>
+		/// 0 goes back to record order; an unknown number is an error.
+		/// </summary>
+		public void SetOrderTo(int tagNumber)
+		{
+			DbfOrder order = Find(tagNumber);
+			if (order == null && tagNumber != 0)
+			{
+				throw new DbfException(string.Format("Index {0} not found.", tagNumber));
+			}
+			SetOrderTo(order);
+		}
+
+		/// <summary>
 		/// Takes an order out of the list; the active order becomes none when it is the one.
 		/// </summary>
 		public void Remove(DbfOrder order)
