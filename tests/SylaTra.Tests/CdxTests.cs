@@ -11,58 +11,12 @@ namespace SylaTra.Tests
     /// <summary>
     /// CDX index driver (issue 4): tags, order, seek, keys following the data, index files.
     /// </summary>
-    public class CdxTests : IDisposable
+    public class CdxTests : TempFolderTest
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "sylatra-" + Guid.NewGuid().ToString("N"));
-
-        public CdxTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
-
-        static List<DbfFieldInfo> Struct()
-        {
-            return new List<DbfFieldInfo> {
-                new DbfFieldInfo("NAME", DbfFieldType.Character, 20),
-                new DbfFieldInfo("AGE", DbfFieldType.Numeric, 5, 1),
-                new DbfFieldInfo("BORN", DbfFieldType.Date, 8) };
-        }
-
-        // AGE = 30, 10, 20, ... -10 for the fourth; BORN from the age.
-        static readonly string[] names = { "clara", "ANNA", "boris", "DORA", "ERIK" };
-        static readonly double[] ages = { 30, 10, 20, -10, 5 };
-
-        string Fill()
-        {
-            string file = Path.Combine(dir, "t.dbf");
-            using (var rs = DbfRecordset.Create(file, Struct()))
-                for (int i = 0; i < names.Length; i++)
-                {
-                    rs.AddNew();
-                    rs.Values = new object[] { names[i], ages[i], new DateTime(2000, 1, 1).AddDays(ages[i]) };
-                    rs.Update();
-                }
-            return file;
-        }
-
-        static List<string> Names(DbfRecordset rs)
-        {
-            var list = new List<string>();
-            for (rs.MoveFirst(); !rs.Eof; rs.MoveNext())
-                list.Add(((string)rs["NAME"]).TrimEnd());
-            return list;
-        }
-
-        static List<string> NamesBack(DbfRecordset rs)
-        {
-            var list = new List<string>();
-            for (rs.MoveLast(); !rs.Bof; rs.MovePrevious())
-                list.Add(((string)rs["NAME"]).TrimEnd());
-            return list;
-        }
-
         [Fact]
         public void CreateIndexListsTagsAgainAfterReopen()
         {
-            string file = Fill();
+            string file = FillPeople(false);
             var expected = new[] {
                 "Name='BYNAME' Expression='NAME' For='' Ascend=True",
                 "Name='BYAGE' Expression='AGE' For='AGE>0' Ascend=False",
@@ -89,7 +43,7 @@ namespace SylaTra.Tests
         [Fact]
         public void IndexAndSetIndexMoveInKeyOrder()
         {
-            using (var rs = new DbfRecordset(Fill(), false, false))
+            using (var rs = new DbfRecordset(FillPeople(false), false, false))
             {
                 rs.CreateIndex("BYNAME", "NAME", null);
                 rs.CreateIndex("BYAGE", "AGE", "AGE>0", false);
@@ -117,7 +71,7 @@ namespace SylaTra.Tests
         [Fact]
         public void SeekCharacterNumericAndDateKeys()
         {
-            using (var rs = new DbfRecordset(Fill(), false, false))
+            using (var rs = new DbfRecordset(FillPeople(false), false, false))
             {
                 rs.CreateIndex("BYNAME", "NAME", null);
                 rs.CreateIndex("BYAGE", "AGE", null);
@@ -150,7 +104,7 @@ namespace SylaTra.Tests
         [Fact]
         public void KeysFollowTheData()
         {
-            string file = Fill();
+            string file = FillPeople(false);
             using (var rs = new DbfRecordset(file, false, false))
             {
                 rs.CreateIndex("BYNAME", "NAME", null);
@@ -199,7 +153,7 @@ namespace SylaTra.Tests
         [Fact]
         public void IndexFilesDeleteClearAndReindex()
         {
-            string file = Fill();
+            string file = FillPeople(false);
             string second = Path.Combine(dir, "second.cdx");
             using (var rs = new DbfRecordset(file, false, false))
             {
@@ -247,7 +201,7 @@ namespace SylaTra.Tests
         [Fact]
         public void OrdKeyNoGotoAndCount()
         {
-            using (var rs = new DbfRecordset(Fill(), false, false))
+            using (var rs = new DbfRecordset(FillPeople(false), false, false))
             {
                 rs.CreateIndex("BYAGE", "AGE", "AGE>0", false);
                 Assert.Equal(4, rs.OrdKeyCount);
@@ -266,7 +220,7 @@ namespace SylaTra.Tests
         [Fact]
         public void TemporaryIndexIsGoneAfterCloseOrClear()
         {
-            string file = Fill();
+            string file = FillPeople(false);
             using (var rs = new DbfRecordset(file, false, false))
             {
                 rs.CreateIndex("BYNAME", "NAME", null);
@@ -305,7 +259,7 @@ namespace SylaTra.Tests
         {
             string file = Path.Combine(dir, "b.dbf");
             var b = new DbfBuilder(file);
-            foreach (var f in Struct()) b.AppendField(f);
+            foreach (var f in PeopleStruct()) b.AppendField(f);
             b.AppendIndex(new TagInfo("BYNAME", "NAME", null, true));
             b.AppendIndex(new TagInfo("BYAGE", "AGE", null, true));
             var rs = b.ApplyChanged();
@@ -319,7 +273,7 @@ namespace SylaTra.Tests
             rs.Close();
 
             b = new DbfBuilder(Path.Combine(dir, "c.dbf"));
-            foreach (var f in Struct()) b.AppendField(f);
+            foreach (var f in PeopleStruct()) b.AppendField(f);
             b.AppendIndex("E", "", "", true);
             b.AppendIndex("S", "NAME+", "", true);
             b.AppendIndex("F", "NAME", "AGE", true);
@@ -332,7 +286,7 @@ namespace SylaTra.Tests
         [Fact]
         public void KeyThatDoesNotCompileThrowsAndTableStaysUsable()
         {
-            using (var rs = new DbfRecordset(Fill(), false, false))
+            using (var rs = new DbfRecordset(FillPeople(false), false, false))
             {
                 rs.CreateIndex("BYNAME", "NAME", null);
                 Assert.Throws<DbfCompileError>(() => rs.CreateIndex("BAD", "NAME+", null));

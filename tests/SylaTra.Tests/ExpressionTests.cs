@@ -11,13 +11,8 @@ namespace SylaTra.Tests
     /// <summary>
     /// Expressions (issue 3): Eval, syntax errors, Filter, Locate, ForEach, relations, DBC reader.
     /// </summary>
-    public class ExpressionTests : IDisposable
+    public class ExpressionTests : TempFolderTest
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "sylatra-" + Guid.NewGuid().ToString("N"));
-
-        public ExpressionTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
-
         // NAME, AGE = 1, 2, 3..., BORN = 2000-01-01, 02..., ALIVE on the odd records.
         string Fill(bool ntx, params string[] names)
         {
@@ -35,14 +30,6 @@ namespace SylaTra.Tests
                     rs.Update();
                 }
             return file;
-        }
-
-        static List<string> Names(IDbfRecordset rs)
-        {
-            var list = new List<string>();
-            for (rs.MoveFirst(); !rs.Eof; rs.MoveNext())
-                list.Add(((string)rs["NAME"]).TrimEnd());
-            return list;
         }
 
         [Fact]

@@ -10,61 +10,12 @@ namespace SylaTra.Tests
     /// <summary>
     /// NTX index driver (issue 5): one order a .ntx file, order, seek, keys following the data.
     /// </summary>
-    public class NtxTests : IDisposable
+    public class NtxTests : TempFolderTest
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "sylatra-" + Guid.NewGuid().ToString("N"));
-
-        public NtxTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
-
-        static List<DbfFieldInfo> Struct()
-        {
-            return new List<DbfFieldInfo> {
-                new DbfFieldInfo("NAME", DbfFieldType.Character, 20),
-                new DbfFieldInfo("AGE", DbfFieldType.Numeric, 5, 1),
-                new DbfFieldInfo("BORN", DbfFieldType.Date, 8) };
-        }
-
-        static readonly string[] names = { "clara", "ANNA", "boris", "DORA", "ERIK" };
-        static readonly double[] ages = { 30, 10, 20, -10, 5 };
-
-        string Fill()
-        {
-            string file = Path.Combine(dir, "t.dbf");
-            using (var rs = NtxRecordset.Create(file, Struct()))
-                for (int i = 0; i < names.Length; i++)
-                {
-                    rs.AddNew();
-                    rs.PutValue("NAME", names[i]);
-                    rs.PutValue("AGE", ages[i]);
-                    rs.PutValue("BORN", new DateTime(2000, 1, 1).AddDays(ages[i]));
-                    rs.Update();
-                }
-            return file;
-        }
-
-        static string Name(IDbfRecordset rs) { return ((string)rs["NAME"]).TrimEnd(); }
-
-        static List<string> Names(IDbfRecordset rs)
-        {
-            var list = new List<string>();
-            for (rs.MoveFirst(); !rs.Eof; rs.MoveNext())
-                list.Add(Name(rs));
-            return list;
-        }
-
-        static List<string> NamesBack(IDbfRecordset rs)
-        {
-            var list = new List<string>();
-            for (rs.MoveLast(); !rs.Bof; rs.MovePrevious())
-                list.Add(Name(rs));
-            return list;
-        }
-
         [Fact]
         public void CreateIndexWritesNtxFilesThatOpenAgain()
         {
-            string file = Fill();
+            string file = FillPeople(true);
             var expected = new[] {
                 "Name='BYNAME' Expression='NAME' For='' Ascend=True",
                 "Name='BYAGE' Expression='AGE' For='AGE>0' Ascend=False",
@@ -102,7 +53,7 @@ namespace SylaTra.Tests
         [Fact]
         public void IndexAndSetIndexMoveInKeyOrder()
         {
-            using (var rs = new NtxRecordset(Fill(), false, false))
+            using (var rs = new NtxRecordset(FillPeople(true), false, false))
             {
                 rs.CreateIndex("BYNAME", "NAME", null);
                 rs.CreateIndex("BYAGE", "AGE", "AGE>0", false);
@@ -122,7 +73,7 @@ namespace SylaTra.Tests
         [Fact]
         public void SeekFoundAndNotFound()
         {
-            using (var rs = new NtxRecordset(Fill(), false, false))
+            using (var rs = new NtxRecordset(FillPeople(true), false, false))
             {
                 rs.CreateIndex("BYNAME", "NAME", null);
                 rs.CreateIndex("BYAGE", "AGE", null);
@@ -147,7 +98,7 @@ namespace SylaTra.Tests
         [Fact]
         public void KeysFollowTheData()
         {
-            string file = Fill();
+            string file = FillPeople(true);
             using (var rs = new NtxRecordset(file, false, false))
             {
                 rs.CreateIndex("LIVE", "NAME", "!DELETED()");
@@ -191,7 +142,7 @@ namespace SylaTra.Tests
         [Fact]
         public void IndexFilesDeleteClearAndReindex()
         {
-            string file = Fill();
+            string file = FillPeople(true);
             string second = Path.Combine(dir, "second.ntx");
             using (var rs = new NtxRecordset(file, false, false))
             {
@@ -239,7 +190,7 @@ namespace SylaTra.Tests
         [Fact]
         public void OrdKeyNoGotoAndCount()
         {
-            using (var rs = new NtxRecordset(Fill(), false, false))
+            using (var rs = new NtxRecordset(FillPeople(true), false, false))
             {
                 rs.CreateIndex("BYAGE", "AGE", "AGE>0", false);
                 Assert.Equal(4, rs.OrdKeyCount);
@@ -256,7 +207,7 @@ namespace SylaTra.Tests
         [Fact]
         public void TemporaryIndexIsGoneAfterCloseOrClear()
         {
-            string file = Fill();
+            string file = FillPeople(true);
             using (var rs = new NtxRecordset(file, false, false))
             {
                 rs.CreateAndUseTmpIndex("AGE");
@@ -295,7 +246,7 @@ namespace SylaTra.Tests
         {
             string file = Path.Combine(dir, "b.dbf");
             var b = new DbfBuilder(file, DbfRecordsetType.DbfDbtNtx);
-            foreach (var f in Struct()) b.AppendField(f);
+            foreach (var f in PeopleStruct()) b.AppendField(f);
             b.AppendIndex("BYNAME", "NAME");
             using (var rs = b.ApplyChanged())
                 Assert.Equal(new[] { "Name='BYNAME' Expression='NAME' For='' Ascend=True" }, rs.Indexes.Select(t => t.ToString()));
@@ -310,7 +261,7 @@ namespace SylaTra.Tests
         public void DeepTreeReadsBackInOrder()
         {
             string file = Path.Combine(dir, "big.dbf");
-            using (var rs = NtxRecordset.Create(file, Struct()))
+            using (var rs = NtxRecordset.Create(file, PeopleStruct()))
             {
                 for (int i = 0; i < 1500; i++)
                 {

@@ -10,13 +10,8 @@ namespace SylaTra.Tests
     /// <summary>
     /// Plain tables (issue 2): create, open, move, edit, pack and zap, restructure.
     /// </summary>
-    public class TableTests : IDisposable
+    public class TableTests : TempFolderTest
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "sylatra-" + Guid.NewGuid().ToString("N"));
-
-        public TableTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
-
         static List<DbfFieldInfo> Struct()
         {
             return new List<DbfFieldInfo> {
@@ -41,14 +36,6 @@ namespace SylaTra.Tests
                 }
             }
             return file;
-        }
-
-        static List<string> Names(IDbfRecordset rs)
-        {
-            var list = new List<string>();
-            for (rs.MoveFirst(); !rs.Eof; rs.MoveNext())
-                list.Add(((string)rs["NAME"]).TrimEnd());
-            return list;
         }
 
         [Fact]
