@@ -359,8 +359,8 @@ namespace SylaTra.DbfData
             // The memo file always shares the table's directory and base name with a .dbt
             // extension, whatever extension was set.
             string szFileName =
-                Path.GetDirectoryName(pOpenInfo.abName) + @"\" +
-                Path.GetFileNameWithoutExtension(pOpenInfo.abName) + ".dbt";
+                Path.Combine(Path.GetDirectoryName(pOpenInfo.abName),
+                Path.GetFileNameWithoutExtension(pOpenInfo.abName) + ".dbt");
 
             if (memoHandler != null)
             {

@@ -2186,8 +2186,8 @@ namespace SylaTra.DbfData
 				this.bMemoType != 3)
 				throw new DbfException(DbfErrorMessage.ErrorMemoType + " '" + bMemoType + "' in " + pOpenInfo.abName);
 
-			string filename = Path.GetDirectoryName(pOpenInfo.abName) + "\\" +
-				Path.GetFileNameWithoutExtension(pOpenInfo.abName);
+			string filename = Path.Combine(Path.GetDirectoryName(pOpenInfo.abName),
+				Path.GetFileNameWithoutExtension(pOpenInfo.abName));
 			string ext = Path.GetExtension(pOpenInfo.abName).ToLower();
 			if (ext.Length == 0)
 			{

@@ -232,6 +232,37 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void RelativeNamesKeepTheMemoBesideTheTable()
+        {
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            try
+            {
+                foreach (bool ntx in new[] { false, true })
+                {
+                    string file = ntx ? "rel_ntx.dbf" : "rel_cdx.dbf";
+                    using (IDbfRecordset rs = ntx ? (IDbfRecordset)NtxRecordset.Create(file, Struct()) : DbfRecordset.Create(file, Struct()))
+                    {
+                        rs.AddNew();
+                        rs["NOTES"] = "beside";
+                        rs.Update();
+                    }
+                    string error;
+                    using (IDbfRecordset rs = DbfUtils.OpenDbf(file, false, false, out error))
+                    {
+                        rs.MoveFirst();
+                        Assert.Equal("beside", rs.GetValueAsString("NOTES"));
+                    }
+                    Assert.True(File.Exists(Path.Combine(dir, ntx ? "rel_ntx.dbt" : "rel_cdx.fpt")));
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
+        [Fact]
         public void OpenDbfRejectsAFileThatIsNotATable()
         {
             string file = Path.Combine(dir, "text.dbf");
