@@ -108,25 +108,15 @@ namespace SylaTra.DbfData
 			order.KeyExpr = keyExpr;
 			order.ForExpr = string.IsNullOrEmpty(forExpr) ? null : forExpr;
 			order.Ascend = ascend;
-			order.KeyModule = CompileExpr(keyExpr);
+			order.KeyModule = DbfCompiler.Compile(keyExpr);
 			if (order.ForExpr != null)
 			{
-				order.ForModule = CompileExpr(order.ForExpr);
+				order.ForModule = DbfCompiler.Compile(order.ForExpr);
 			}
 			object value = pArea.Eval(order.KeyModule);
 			order.KeyType = ValueType(value);
 			KeyInfo(order, value, keyLen, keyDec);
 			return order;
-		}
-
-		private static DbfModule CompileExpr(string expr)
-		{
-			DbfModule mod = DbfCompiler.Compile(ref expr, null, 1);
-			if (mod.Errors.Count != 0)
-			{
-				throw new DbfCompileError(expr, mod.Errors);
-			}
-			return mod;
 		}
 
 		public static char ValueType(object value)
