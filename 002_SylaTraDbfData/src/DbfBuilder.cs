@@ -157,8 +157,14 @@ namespace SylaTra.DbfData
                 // be changed together so their positions stay aligned.
                 Fields.Add(ii.NewField);
             }
+            string tmpTag = _Recordset is DbfRecordset ? ((DbfRecordset)_Recordset).TmpIndexTag : ((NtxRecordset)_Recordset).TmpIndexTag;
             for (int i = 0; i < _Recordset.Indexes.Count; i++)
             {
+                // The temporary index in use is not one of the table's own.
+                if (string.Equals(_Recordset.Indexes[i].Name, tmpTag, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
                 InfoTag ii = new InfoTag(_Recordset.Indexes[i].Clone(), i);
                 _TagsInfo.Add(ii);
                 Indexes.Add(ii.NewTag);
@@ -678,6 +684,10 @@ namespace SylaTra.DbfData
             bool readOnly = _Recordset.Readonly;
             bool showDeleted = _Recordset.ShowDeletedRecord;
             string fileName = _Recordset.FileName;
+            // An NTX order is a file of its own: the file of each open one, by tag name.
+            Dictionary<string, string> bags = _DbfType == DbfRecordsetType.DbfFptCdx ? null : ((NtxRecordset)_Recordset).table.BagNames();
+            List<string> ntxNames = new List<string>();
+            List<string> ntxNamesTmp = new List<string>();
             // The original open flags are captured above before closing, because both the success
             // path and the catch block reopen with them.
             _Recordset.Close();
@@ -706,9 +716,25 @@ namespace SylaTra.DbfData
                 IDbfRecordset tmpRecordset = CreateRecordset(newFileName);
                 CopyDbfToDbf(tmpRecordset, _Recordset);
                 // Indexes are created after the copy, so they are built once over the full data.
-                CreateAllIndexes(tmpRecordset);
+                if (bags == null)
+                {
+                    CreateAllIndexes(tmpRecordset);
+                }
       
                 List<string> allNames = GetAllFilesName(_Recordset);
+                if (bags != null)
+                {
+                    // Each NTX order is built in a temp file that takes the name of the tag's old
+                    // file, or the tag's name, in the table's folder; every old file is put aside.
+                    foreach (InfoTag f in _TagsInfo)
+                    {
+                        string tmpName = DbfUtils.GetTempFileName("ntx");
+                        tmpRecordset.CreateIndex(f.NewTag.Name, f.NewTag.Expression, f.NewTag.ForExpression, tmpName, f.NewTag.Ascend);
+                        ntxNamesTmp.Add(tmpName);
+                        ntxNames.Add(f.OldTag != null && bags.ContainsKey(f.OldTag.Name) ? bags[f.OldTag.Name] : Path.Combine(Path.GetDirectoryName(fileName), f.NewTag.Name + ".ntx"));
+                    }
+                    allNames.AddRange(bags.Values);
+                }
 
                 List<string> allNamesTmp = GetAllFilesName(tmpRecordset);
 
@@ -720,6 +746,10 @@ namespace SylaTra.DbfData
 
                 // Renamed current file - store saveing first
                 RenameAndReplaceFiles(allNames, allNamesTmp);
+                for (int i = 0; i < ntxNames.Count; i++)
+                {
+                    File.Move(ntxNamesTmp[i], ntxNames[i]);
+                }
 
                 // Reopen current database
                 if (_DbfType == DbfRecordsetType.DbfFptCdx)
@@ -729,6 +759,7 @@ namespace SylaTra.DbfData
                 else
                 {
                     (_Recordset as NtxRecordset).Open(fileName, shared, readOnly, showDeleted);
+                    ntxNames.ForEach(_Recordset.AddIndexFile);
                 }
             }
             catch (Exception err)

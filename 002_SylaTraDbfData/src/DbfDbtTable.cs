@@ -136,9 +136,7 @@ namespace SylaTra.DbfData
             memoHandler.Seek((int)(ulBlock * 512), SeekOrigin.Begin);
             byte[] bBlock = new byte[512];
             rddFuncs.MemSet(bBlock, 0x1A, 512);
-            // Writes ulLen bytes of the encoded text, so ulLen must equal the encoded length for
-            // the 0x1A padding to land right.
-            memoHandler.WriteBytes(Encoder.GetBytes(pItem as string), (int)ulLen);
+            memoHandler.WriteBytes((byte[])pItem, (int)ulLen);
             // Pads to the block boundary with 0x1A, which also ends the text for DbtGetMemoLen;
             // 700 bytes get 324 filler bytes, while an exact multiple of 512 gets a whole extra
             // block.
@@ -160,14 +158,15 @@ namespace SylaTra.DbfData
         {
             uint ulLen;
             uint ulBlock;
-            string bString = pItem as string;
+            // Text is written in the table's encoding; bytes, as DbtGetMemo gives them, as they are.
+            object bString = pItem as byte[] ?? Encoder.GetBytes((string)pItem);
 
-            ulLen = (uint)bString.Length;
+            ulLen = (uint)((byte[])bString).Length;
             // An empty string writes nothing and stores block 0, which readers treat as no memo.
             if (ulLen > 0)
             {
                 ulBlock = GetMemoBlock(uiIndex);
-                DbtWriteMemo(ulBlock, ref pItem, ulLen, ref ulBlock);
+                DbtWriteMemo(ulBlock, ref bString, ulLen, ref ulBlock);
             }
             else
             {
@@ -254,7 +253,7 @@ namespace SylaTra.DbfData
         {
             if (fHasMemo && (memoHandler != null) && ((Fields[(int)uiIndex - 1].uiType == (uint)DBFieldType.Memo) || (Fields[(int)uiIndex - 1].uiType == (uint)DBFieldType.Picture) || (Fields[(int)uiIndex - 1].uiType == (uint)DBFieldType.General)))
             {
-                if (pItem is string)
+                if (pItem is string || pItem is byte[])
                 {
                     if (Deleted())
                     {

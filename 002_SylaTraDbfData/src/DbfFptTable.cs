@@ -1415,8 +1415,8 @@ namespace SylaTra.DbfData
 			{
 				ulType = 1;
 				string t = (string)pItem;
-				ulLen = (uint)t.Length;
 				pbMemoBuf = this.Encoder.GetBytes(t);
+				ulLen = (uint)pbMemoBuf.Length;
 				if (bMemoType == 3)
 					ulType = 1;
 			}
@@ -2319,7 +2319,7 @@ namespace SylaTra.DbfData
 									byte[] dtBlock;
 									FPTBLOCK fptBlock = new FPTBLOCK();
 									dtBlock = memoHandler.ReadBytes(GetBlockOffset(ulBlock), 8);
-									fptBlock.size = (uint)rddFuncs.ToInt(dtBlock, 4, 4);
+									fptBlock.size = rddFuncs.GetBEUInt32(dtBlock, 4);
 
 									ulLen = fptBlock.size + 8;
 								}

@@ -142,6 +142,10 @@ namespace SylaTra.DbfData
 		private string _TmpIndexName = "TmpTagOby";
 		// The tag of the temporary index in use, which the caller may have named.
 		private string _TmpIndexTag;
+		internal string TmpIndexTag
+		{
+			get { return this._TmpIndexFileName == null ? null : this._TmpIndexTag; }
+		}
 
         /// <summary>
         /// Recordset type
@@ -910,7 +914,7 @@ namespace SylaTra.DbfData
 
             // Musi se zavrit a znova otevrit univerzalne taj va pro opetovne
             // pouziti
-            if (this.table.fShared) this.table.Close();
+            this.table.Close();
           
             try
             {
@@ -922,9 +926,8 @@ namespace SylaTra.DbfData
             }
             finally
             {
-                // The recordset reopens in its old mode only if it was shared, even when the
-                // reindex failed.
-                if (shared) this.table.Open(fileName, shared, Readonly);
+                // The recordset reopens in its old mode, even when the reindex failed.
+                this.table.Open(fileName, shared, Readonly);
             }
         }
 
@@ -1263,10 +1266,9 @@ namespace SylaTra.DbfData
         {
             if (!this._Disposed)
             {
-                // The flag is set before Close so a second Dispose does nothing; the temp index
-                // file is not deleted here, unlike in Close.
+                // The flag is set before Close so a second Dispose does nothing.
                 this._Disposed = true;
-                this.table.Close();
+                this.Close();
             }
         }
         #endregion Implements_of_IDisposable_Members

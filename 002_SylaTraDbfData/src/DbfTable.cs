@@ -884,6 +884,7 @@ namespace SylaTra.DbfData
             if (Fields[uiIndex].Len == 4)
             {
                 rddFuncs.PutLEUInt32(pRecord, (Int32)pFieldOffset[uiIndex], (Int32)ulBlock);
+                return true;
             }
             else if (Fields[uiIndex].Len == 10)
             {
@@ -1905,14 +1906,14 @@ namespace SylaTra.DbfData
                 // with spaces: 'ABC' in C(5) is stored as 'ABC  '.
                 if (pField.uiType == 1)         // Character
                 {
-                    String szText = (String)pItem;
-                    ulSize = (UInt32)szText.Length;
+                    Byte[] bText = Encoder.GetBytes((String)pItem);
+                    ulSize = (UInt32)bText.Length;
                     if (ulSize > pField.Len)
                     {
                         ulSize = pField.Len;
                     }
                     rddFuncs.MemCopy(pRecord, (Int32)pFieldOffset[(Int32)uiIndex],
-                        Encoder.GetBytes(szText), 0, (Int32)ulSize);
+                        bText, 0, (Int32)ulSize);
                     rddFuncs.MemSet(pRecord, (Int32)(pFieldOffset[(Int32)uiIndex] + ulSize), Convert.ToByte(32), (Int32)(pField.Len - ulSize));
                 }
                 else

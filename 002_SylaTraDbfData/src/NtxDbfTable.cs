@@ -498,6 +498,19 @@ namespace SylaTra.DbfData
         }
 
         /// <summary>
+        /// The file of each open order, by tag name.
+        /// </summary>
+        internal Dictionary<string, string> BagNames()
+        {
+            Dictionary<string, string> names = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (DbfOrder order in orders.Orders)
+            {
+                names[order.TagName] = ((NTXINDEX)order.Bag).RealName;
+            }
+            return names;
+        }
+
+        /// <summary>
         /// Closes an order and deletes its file.
         /// </summary>
         public bool OrderDestroy(string tagName)

@@ -59,6 +59,8 @@ namespace SylaTra.DbfData
             }
             ShowDeletedRecord = showDeletedRecord;
             table.Open(DbfFileName, Shared, Readonly);
+            // A reopen after DbfBuilder may bring another structure.
+            _Fields = null;
         }
 
         private List<DbfFieldInfo> _Fields;
@@ -475,6 +477,7 @@ namespace SylaTra.DbfData
             DeleteTmpIndexFile();
            _TmpIndexFileName = DbfUtils.GetTempFileName("cdx");
             table.OrderCreate(IndexName, Expression, ForExpression, _TmpIndexFileName, Ascend);
+            _TmpIndexTag = Index;
         }
         public void CreateAndUseTmpIndex(string Expression, bool Ascend)
         {
@@ -485,6 +488,11 @@ namespace SylaTra.DbfData
             CreateAndUseTmpIndex(null, Expression, ForExpression, Ascend);
         }
       string  _TmpIndexFileName = null;
+        string _TmpIndexTag;
+        internal string TmpIndexTag
+        {
+            get { return _TmpIndexFileName == null ? null : _TmpIndexTag; }
+        }
         public void DeleteIndex(string IndexName)
         {
             ArgumentIsNull("IndexName", IndexName);
@@ -530,15 +538,14 @@ namespace SylaTra.DbfData
             table.Reindex();
         }
         /// <summary>
-        /// Reindexes through a second, exclusive table object. Only a shared table is closed and
-        /// reopened; in exclusive mode this object keeps the file open while the new one opens it.
+        /// Reindexes through a second, exclusive table object; this one is closed and reopened.
         /// </summary>
         public void ReindexRediscoverExclusive()
         {
             bool Shared = table.fShared;
             bool Readonly = table.fReadonly;
             string file = FileName;
-            if(table.fShared) table.Close();
+            table.Close();
             try
             {
                 NtxDbfTable newTable = new NtxDbfTable();
@@ -548,8 +555,8 @@ namespace SylaTra.DbfData
             }
             finally
             {
-                // The finally restores a shared table even if reindexing fails.
-                if(Shared) table.Open(file, Shared, Readonly);
+                // The finally restores the table even if reindexing fails.
+                table.Open(file, Shared, Readonly);
             }
         }
         public void AddIndexFile(string FileName)
@@ -630,7 +637,11 @@ namespace SylaTra.DbfData
                     rowAccepted = noExpr || (bool)_dbfTable.Eval(forExpression);
                     if(rowAccepted)
                     {
-                        dt.Rows.Add(_dbfTable.Values);
+                        // A memo comes as bytes; its column holds the text.
+                        object[] values = _dbfTable.Values;
+                        for(int k = 0; k < values.Length; k++)
+                            if(values[k] is byte[]) values[k] = _dbfTable.Encoding.GetString((byte[])values[k]);
+                        dt.Rows.Add(values);
                     }
                     _dbfTable.MoveNext();
                 }
@@ -671,8 +682,6 @@ namespace SylaTra.DbfData
             bool Shared = table.fShared;
             bool Readonly = table.fReadonly;
             string file = FileName;
-            // Unlike the reindex and zap variants, the table is always closed and reopened,
-            // whatever its share mode.
             table.Close();
             try
             {
@@ -701,8 +710,7 @@ namespace SylaTra.DbfData
             bool Shared = table.fShared;
             bool Readonly = table.fReadonly;
             string file = FileName;
-            if (table.fShared)
-                table.Close();
+            table.Close();
             try
             {
                 NtxDbfTable newTable = new NtxDbfTable();
@@ -712,8 +720,7 @@ namespace SylaTra.DbfData
             }
             finally
             {
-                if (Shared)
-                    table.Open(file, Shared, Readonly);
+                table.Open(file, Shared, Readonly);
             }
         }
 
@@ -782,15 +789,14 @@ namespace SylaTra.DbfData
 #endregion
 
         /// <summary>
-        /// Only the first call closes the table; the temporary index file is not deleted here, as
-        /// Close does.
+        /// Only the first call closes the table.
         /// </summary>
         public void Dispose()
         {
             if ( !_Disposed )
             {
                 _Disposed = true;
-                table.Close();
+                Close();
             }
         }
         bool _Disposed;
