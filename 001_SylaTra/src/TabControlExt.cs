@@ -128,7 +128,12 @@ namespace SylaTra
 
 
             // The page is removed before RemovedTabPage fires, so handlers see the new TabCount.
-            TabPages.Remove(TabPages[i]);
+            // Disposed, its grid paints no more; the page selected in its place may be left hidden.
+            TabPage page = TabPages[i];
+            TabPages.Remove(page);
+            page.Dispose();
+            if (SelectedTab != null)
+                SelectedTab.Show();
 
 
             if (RemovedTabPage != null)

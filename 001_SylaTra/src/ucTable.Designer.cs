@@ -42,7 +42,7 @@ namespace SylaTra
             this._grid.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this._grid_CellFormatting);
             this._grid.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this._grid_CellValueNeeded);
             this._grid.CellValuePushed += new System.Windows.Forms.DataGridViewCellValueEventHandler(this._grid_CellValuePushed);
-            this._grid.RowLeave += new System.Windows.Forms.DataGridViewCellEventHandler(this._grid_RowLeave);
+            this._grid.RowEnter += new System.Windows.Forms.DataGridViewCellEventHandler(this._grid_RowEnter);
             // 
             // pnlOrder
             // 

@@ -132,9 +132,11 @@ namespace SylaTra
             e.Cancel = e.RowIndex != _EditRow;
         }
 
-        private void _grid_RowLeave(object sender, DataGridViewCellEventArgs e)
+        private void _grid_RowEnter(object sender, DataGridViewCellEventArgs e)
         {
-            _EditRow = -1;
+            // Only a new current row ends the edit: the grid may raise RowEnter within a row too.
+            if (e.RowIndex != _EditRow)
+                _EditRow = -1;
         }
 
         private void _grid_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
@@ -212,7 +214,10 @@ namespace SylaTra
             if (!string.IsNullOrEmpty(prms.Expression))
                 _RecordSet.CreateAndUseTmpIndex(prms.Expression, prms.ForExpression, prms.Ascend);
             else
+            {
+                _RecordSet.Index = null;
                 _RecordSet.Filter = prms.ForExpression;
+            }
             RefreshData();
         }
 

@@ -146,7 +146,7 @@ namespace SylaTra.DbfData
             if (value == null)
                 _Message += string.Format(" Value = null");
             else
-                _Message += string.Format(" Value='{0}' Type='{0}'", value, value.GetType());
+                _Message += string.Format(" Value='{0}' Type='{1}'", value, value.GetType());
         }
         internal DbfBadArgumentException(string Operator, object leftValue, object rightValue)
             : base()
@@ -155,12 +155,12 @@ namespace SylaTra.DbfData
             if (leftValue == null)
                 _Message += string.Format(" LeftValue = null");
             else
-                _Message += string.Format(" LeftValue='{0}' Type='{0}'", leftValue, leftValue.GetType());
+                _Message += string.Format(" LeftValue='{0}' Type='{1}'", leftValue, leftValue.GetType());
             _Message += "\r\n";
             if (rightValue == null)
                 _Message += string.Format(" RightValue = null");
             else
-                _Message += string.Format(" RightValue='{0}' Type='{0}'", rightValue, rightValue.GetType());
+                _Message += string.Format(" RightValue='{0}' Type='{1}'", rightValue, rightValue.GetType());
         }
 
 

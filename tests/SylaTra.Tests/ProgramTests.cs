@@ -58,14 +58,21 @@ namespace SylaTra.Tests
             frmMain.Answer = q => { asked.Add(q); return answer(q); };
         }
 
-        /// <summary>
-        /// A table with NAME C(10) and AGE N(3), one record for each name, aged 10, 20, ...
-        /// </summary>
         protected string Table(string file, params string[] names)
         {
+            return Table(file, false, names);
+        }
+
+        /// <summary>
+        /// A table with NAME C(10) and AGE N(3), one record for each name, aged 10, 20, ...;
+        /// an NtxRecordset table with ntx.
+        /// </summary>
+        protected string Table(string file, bool ntx, params string[] names)
+        {
             file = Path.Combine(dir, file + ".dbf");
-            using (DbfRecordset rs = DbfRecordset.Create(file, new List<DbfFieldInfo> {
-                new DbfFieldInfo("NAME", DbfFieldType.Character, 10), new DbfFieldInfo("AGE", DbfFieldType.Numeric, 3) }))
+            List<DbfFieldInfo> fields = new List<DbfFieldInfo> {
+                new DbfFieldInfo("NAME", DbfFieldType.Character, 10), new DbfFieldInfo("AGE", DbfFieldType.Numeric, 3) };
+            using (IDbfRecordset rs = ntx ? (IDbfRecordset)NtxRecordset.Create(file, fields) : DbfRecordset.Create(file, fields))
             {
                 for (int i = 0; i < names.Length; i++)
                 {

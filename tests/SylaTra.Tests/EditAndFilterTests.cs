@@ -1,0 +1,81 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SylaTra.Tests
+{
+    /// <summary>
+    /// Record editing, closing a tab, clearing the filter and an operator's type error (issue 12).
+    /// </summary>
+    [Collection("Windows")]
+    public class EditAndFilterTests : WindowTest
+    {
+        [Theory, InlineData(false), InlineData(true)]
+        public void EditRecordSavesEveryCellTypedIntoUntilTheRowChanges(bool ntx)
+        {
+            main.OpenTable(Table("t", ntx, "Ann", "Bob"));
+            DataGridView grid = Tab._grid;
+            grid.CurrentCell = grid.Rows[0].Cells[0];
+            main.mnuEditRecord.PerformClick();
+            grid.EditingControl.Text = "Cid";
+            // Tab to AGE: the grid raises RowLeave and RowEnter of row 0; typing begins the edit.
+            grid.CurrentCell = grid.Rows[0].Cells[1];
+            Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = "40";
+            grid.CurrentCell = grid.Rows[1].Cells[1];
+            Assert.False(grid.BeginEdit(true));
+            Assert.Equal("Cid", Column(0)[0]);
+            Assert.Equal("40", Column(1)[0]);
+        }
+
+        [Theory, InlineData(false), InlineData(true)]
+        public void ClosedTabsGridPaintsNoMoreAndTheNextTableShows(bool ntx)
+        {
+            main.OpenTable(Table("a", ntx, "Ann"));
+            main.OpenTable(Table("b", ntx, "Bob"));
+            main.tabTables.SelectedIndex = 0;
+            DataGridView grid = Tab._grid;
+            grid.CurrentCell = grid.Rows[0].Cells[1];
+            Rectangle mark = main.tabTables.GetTabRect(0);
+            Raise(main.tabTables, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, mark.Right - 7, mark.Bottom - 10, 0));
+            // A paint the closed grid still had coming.
+            using (Bitmap bmp = new Bitmap(100, 50))
+                grid.DrawToBitmap(bmp, new Rectangle(0, 0, 100, 50));
+            Assert.True(Tab.Visible);
+            Assert.Equal(new[] { "Bob" }, Column(0));
+        }
+
+        [Fact]
+        public void EmptyFilterBoxesShowEveryRecordInRecordOrder()
+        {
+            main.OpenTable(Table("t", "Bob", "Ann", "Cid"));
+            main.mnuFilter.PerformClick();
+            ucFilter filter = Tab.ucFilter1;
+            Action<string, string> apply = (expr, forExpr) =>
+            {
+                filter.SetFilterParams(new IndexItem { Expression = expr, ForExpression = forExpr, Ascend = true });
+                filter.btnApply.PerformClick();
+            };
+            apply("UPPER(NAME)", "AGE > 10");
+            Assert.Equal(new[] { "Ann", "Cid" }, Column(0));
+            apply("", "AGE < 30");
+            Assert.Equal(new[] { "Bob", "Ann" }, Column(0));
+            apply("", "");
+            Assert.Equal(new[] { "Bob", "Ann", "Cid" }, Column(0));
+        }
+
+        [Fact]
+        public void OperatorTypeErrorNamesTheType()
+        {
+            main.OpenTable(Table("t", "Ann"));
+            main.mnuFilter.PerformClick();
+            ucFilter filter = Tab.ucFilter1;
+            filter.SetFilterParams(new IndexItem { Expression = "", ForExpression = "NAME > 5", Ascend = true });
+            filter.btnApply.PerformClick();
+            ErrorProvider errors = (ErrorProvider)typeof(ucFilter).GetField("_errorProvider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(filter);
+            Assert.Contains("Type='System.String'", errors.GetError(filter.Controls.Find("txtForExpression", true)[0]));
+        }
+    }
+}
