@@ -8,6 +8,8 @@ namespace SylaTra.DbfData
 	/// DBF table with FPT memo and compound CDX index files. The keys of every tag are held in
 	/// memory by DbfOrders; a .cdx file is read whole when it opens and written whole again when
 	/// its keys changed (on Flush and Close, and after create, destroy, reindex, pack and zap).
+	/// On a shared open a file another handle has written is read again before its keys are
+	/// used, and a key change is written at once under the file's lock.
 	/// The production index, table.cdx, opens with the table.
 	/// </summary>
 	internal class DbfFptCdxTable : DbfFptTable
@@ -44,6 +46,8 @@ namespace SylaTra.DbfData
 			public string FileName;
 			public bool fProduction;
 			public bool fChanged;
+			public bool fTemporary;
+			public uint ulCounter;
 			public List<DbfOrder> lpTags = new List<DbfOrder>();
 		}
 
@@ -103,6 +107,16 @@ namespace SylaTra.DbfData
 			protected override void Changed(DbfOrder order)
 			{
 				((CDXBAG)order.Bag).fChanged = true;
+			}
+
+			protected override bool Reread()
+			{
+				DbfFptCdxTable pTable = (DbfFptCdxTable)pArea;
+				if (Current != null && pTable.Stale((CDXBAG)Current.Bag))
+				{
+					pTable.UnlockIdx(pTable.LockBag((CDXBAG)Current.Bag));
+				}
+				return true;
 			}
 
 			public static byte[] DoubleKey(double d)
@@ -206,6 +220,36 @@ namespace SylaTra.DbfData
 			}
 			SyncOrders();
 			return pIndex;
+		}
+
+		/// <summary>
+		/// On a shared open, another handle has written the file since this one read or wrote it:
+		/// the counter in its header changed.
+		/// </summary>
+		private bool Stale(CDXBAG pIndex)
+		{
+			return fShared && File.Exists(pIndex.FileName) && GetLE(ReadIdx(pIndex.FileName, 12), 8, 4) != pIndex.ulCounter;
+		}
+
+		/// <summary>
+		/// On a shared open takes the file's lock and, when it is stale, reads the keys of its tags
+		/// again; returns the lock for UnlockIdx.
+		/// </summary>
+		private Win32File LockBag(CDXBAG pIndex)
+		{
+			Win32File pLock = LockIdx(pIndex.FileName);
+			if (Stale(pIndex))
+			{
+				CDXBAG pFile = new CDXBAG();
+				pFile.FileName = pIndex.FileName;
+				ReadBag(pFile);
+				foreach (DbfOrder order in pIndex.lpTags)
+				{
+					order.Keys = (pFile.lpTags.Find(t => t.TagName == order.TagName) ?? order).Keys;
+				}
+				pIndex.ulCounter = pFile.ulCounter;
+			}
+			return pLock;
 		}
 
 		private void WriteBags(bool fAll)
@@ -327,11 +371,12 @@ namespace SylaTra.DbfData
 
 		private void ReadBag(CDXBAG pIndex)
 		{
-			byte[] file = File.ReadAllBytes(pIndex.FileName);
+			byte[] file = ReadIdx(pIndex.FileName, 0);
 			if (file.Length < DbfConst.CDX_HEADERLEN)
 			{
 				throw new DbfException("Index file is corrupted.", pIndex.FileName);
 			}
+			pIndex.ulCounter = GetLE(file, 8, 4);
 			// The structure tag: tag names with the offset of their header.
 			List<DbfOrderKey> tags = new List<DbfOrderKey>();
 			ReadKeys(file, GetLE(file, 0, 4), (int)GetLE(file, 12, 2), (byte)' ', tags, 0);
@@ -508,8 +553,8 @@ namespace SylaTra.DbfData
 		}
 
 		/// <summary>
-		/// Writes the whole file: the structure tag header, then every tag's header and pages,
-		/// then the pages of the structure tag.
+		/// Writes the whole file: the structure tag header, its counter one up, then every tag's
+		/// header and pages, then the pages of the structure tag.
 		/// </summary>
 		private void WriteBag(CDXBAG pIndex)
 		{
@@ -537,7 +582,8 @@ namespace SylaTra.DbfData
 			uint ulStructRoot = WriteTree(pages, ulPos, tagKeys, DbfConst.CDX_MAXTAGNAMELEN, (byte)' ');
 			pages.Insert(0, TagHeader(ulStructRoot, DbfConst.CDX_MAXTAGNAMELEN,
 				DbfConst.CDX_TYPE_COMPACT | DbfConst.CDX_TYPE_COMPOUND | DbfConst.CDX_TYPE_STRUCTURE, true, null, null));
-			using (FileStream fs = new FileStream(pIndex.FileName, FileMode.Create, FileAccess.Write))
+			PutLE(pages[0], 8, ++pIndex.ulCounter, 4);
+			using (FileStream fs = new FileStream(pIndex.FileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
 			{
 				foreach (byte[] page in pages)
 				{
@@ -563,10 +609,15 @@ namespace SylaTra.DbfData
 		}
 		/// <summary>
 		/// Builds a tag in the index file (the production index when none is given), replacing a
-		/// tag of the same name there, makes it the active order and goes to the top.
+		/// tag of the same name there, makes it the active order and goes to the top. A read-only
+		/// open builds only a temporary index, in a file of its own.
 		/// </summary>
-		public bool OrderCreate(string tagName, string keyExpr, string forExpr, string indexFile, bool ascend)
+		public bool OrderCreate(string tagName, string keyExpr, string forExpr, string indexFile, bool ascend, bool fTemporary = false)
 		{
+			if (fReadonly && !fTemporary)
+			{
+				throw new DbfException(DbfErrorMessage.FileOpenReadonly, DataFileName);
+			}
 			if (!GoCold())
 			{
 				return false;
@@ -583,6 +634,8 @@ namespace SylaTra.DbfData
 			}
 			DbfOrder order = orders.NewOrder(tagName, keyExpr, forExpr, ascend, DefaultKeyLen, DefaultKeyDec);
 			CDXBAG pIndex = FindBag(fileName) ?? OpenBag(fileName);
+			Win32File pLock = LockBag(pIndex);
+			pIndex.fTemporary = fTemporary;
 			order.Bag = pIndex;
 			orders.Build(order);
 			int i = pIndex.lpTags.FindIndex(t => t.TagName == tagName);
@@ -596,6 +649,7 @@ namespace SylaTra.DbfData
 			}
 			SyncOrders();
 			WriteBag(pIndex);
+			UnlockIdx(pLock);
 			orders.SetOrderTo(order);
 			return GoTop();
 		}
@@ -611,15 +665,22 @@ namespace SylaTra.DbfData
 			}
 			GoCold();
 			CDXBAG pIndex = (CDXBAG)order.Bag;
+			if (fReadonly && !pIndex.fTemporary)
+			{
+				throw new DbfException(DbfErrorMessage.FileOpenReadonly, DataFileName);
+			}
+			Win32File pLock = LockBag(pIndex);
 			pIndex.lpTags.Remove(order);
 			if (pIndex.lpTags.Count == 0)
 			{
+				UnlockIdx(pLock);
 				lpIndexes.Remove(pIndex);
 				File.Delete(pIndex.FileName);
 			}
 			else
 			{
 				WriteBag(pIndex);
+				UnlockIdx(pLock);
 			}
 			SyncOrders();
 			return true;
@@ -663,6 +724,10 @@ namespace SylaTra.DbfData
 		}
 		public bool Reindex()
 		{
+			if (fReadonly)
+			{
+				throw new DbfException(DbfErrorMessage.FileOpenReadonly, DataFileName);
+			}
 			foreach (DbfOrder order in orders.Orders)
 			{
 				orders.Build(order);
@@ -725,7 +790,13 @@ namespace SylaTra.DbfData
 			}
 			if (fChanged)
 			{
+				List<Win32File> locks = lpIndexes.ConvertAll(LockBag);
 				orders.Update(ulRec);
+				if (fShared)
+				{
+					WriteBags(false);
+				}
+				locks.ForEach(UnlockIdx);
 			}
 			return true;
 		}

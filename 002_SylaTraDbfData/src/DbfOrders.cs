@@ -94,6 +94,14 @@ namespace SylaTra.DbfData
 		protected virtual void Changed(DbfOrder order)
 		{
 		}
+		/// <summary>
+		/// Before the keys are walked or sought: on a shared open the active order's file is read
+		/// again when another handle has written it since.
+		/// </summary>
+		protected virtual bool Reread()
+		{
+			return true;
+		}
 		#endregion
 
 		#region Orders
@@ -339,7 +347,8 @@ namespace SylaTra.DbfData
 		#region Moves in key order
 		/// <summary>
 		/// Before a move: a pending relation is resolved (an explicit move fMove drops one that
-		/// is not scoped, as GoTo does) so its scope is in place, and pending edits are written.
+		/// is not scoped, as GoTo does) so its scope is in place, pending edits are written and
+		/// the keys are up to date.
 		/// </summary>
 		private bool Ready(bool fMove)
 		{
@@ -357,7 +366,7 @@ namespace SylaTra.DbfData
 					pArea.lpdbPendingRel = null;
 				}
 			}
-			return pArea.GoCold();
+			return pArea.GoCold() && Reread();
 		}
 
 		/// <summary>

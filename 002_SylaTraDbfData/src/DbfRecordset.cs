@@ -833,7 +833,7 @@ namespace SylaTra.DbfData
                 Expression = string.Format("LEFT({0},{1})", Expression, 240);
             }
             // Create table
-            this.table.OrderCreate(IndexName, Expression, ForExpression, this._TmpIndexFileName, Ascend);
+            this.table.OrderCreate(IndexName, Expression, ForExpression, this._TmpIndexFileName, Ascend, true);
 		}
         public void CreateAndUseTmpIndex(string Expression, bool Ascend)
         {

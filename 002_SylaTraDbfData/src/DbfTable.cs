@@ -1027,6 +1027,46 @@ namespace SylaTra.DbfData
             return rc;
         }
 
+        /// <summary>
+        /// On a shared open locks an existing index file by the table's lock scheme, waiting for
+        /// the lock, and returns the handle that holds it; otherwise null. UnlockIdx gives it back.
+        /// </summary>
+        internal Win32File LockIdx(String fileName)
+        {
+            if (!fShared || !File.Exists(fileName))
+            {
+                return null;
+            }
+            UInt32 ulPoolPos;
+            Win32File pFile = new Win32File(fileName, true, fReadonly);
+            LockIdxFile(pFile, LockType, 0x200, out ulPoolPos);
+            return pFile;
+        }
+
+        internal void UnlockIdx(Win32File pFile)
+        {
+            UInt32 ulPoolPos;
+            if (pFile != null)
+            {
+                LockIdxFile(pFile, LockType, 1, out ulPoolPos);
+                pFile.Close();
+            }
+        }
+
+        /// <summary>
+        /// The first count bytes of an index file (all of it for 0), zeros past its end; other
+        /// handles may hold the file open, and lock it, meanwhile.
+        /// </summary>
+        internal static Byte[] ReadIdx(String fileName, Int32 count)
+        {
+            using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                Byte[] buffer = new Byte[count > 0 ? count : fs.Length];
+                fs.Read(buffer, 0, buffer.Length);
+                return buffer;
+            }
+        }
+
         public Boolean LockData(ref UInt32 ulPos, ref UInt32 ulFlSize, ref UInt32 ulRlSize, ref Int32 iDir)
         {
             // Fills the lock layout for LockType. ulPos is the base offset, ulFlSize is the byte
@@ -3673,6 +3713,16 @@ namespace SylaTra.DbfData
             }
             lpdbPendingRel = pRelInfo;
             return ((lpdbRelations != null) ? SyncChildren() : true);
+        }
+
+        internal override bool ChildEnd(DBRELINFO pRelInfo)
+        {
+            // A relation the parent drops is no longer pending here.
+            if (lpdbPendingRel == pRelInfo)
+            {
+                lpdbPendingRel = null;
+            }
+            return base.ChildEnd(pRelInfo);
         }
 
         #region // DbfWorkArea overrides.

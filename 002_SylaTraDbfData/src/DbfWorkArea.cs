@@ -268,6 +268,7 @@ namespace SylaTra.DbfData
         {
             get
             {
+                ForceRel();
                 return fBof;
             }
         }
@@ -282,6 +283,7 @@ namespace SylaTra.DbfData
         {
             get
             {
+                ForceRel();
                 return fEof;
             }
         }
@@ -296,6 +298,7 @@ namespace SylaTra.DbfData
         {
             get
             {
+                ForceRel();
                 return fFound;
             }
         }
@@ -1317,7 +1320,7 @@ namespace SylaTra.DbfData
         /// Called when a parent drops its relation to this child; scoped relations also clear the
         /// child's top and bottom scopes, and uiParents goes down by one.
         /// </summary>
-        internal bool ChildEnd(DBRELINFO pRelInfo)
+        internal virtual bool ChildEnd(DBRELINFO pRelInfo)
         {
             if (pRelInfo.isScoped)
             {

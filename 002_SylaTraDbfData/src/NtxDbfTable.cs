@@ -9,6 +9,8 @@ namespace SylaTra.DbfData
     /// DBF table with DBT memo and NTX index files, one order a file. The keys of every order are
     /// held in memory by DbfOrders; an .ntx file is read whole when it opens and written whole
     /// again when its keys changed (on Flush and Close, and after create, reindex, pack and zap).
+    /// On a shared open a file another handle has written is read again before its keys are
+    /// used, and a key change is written at once under the file's lock.
     /// The default index, table.ntx, opens with the table.
     /// </summary>
     internal class NtxDbfTable : DbfDbtTable
@@ -142,6 +144,16 @@ namespace SylaTra.DbfData
             {
                 ((NTXINDEX)order.Bag).Changed = true;
             }
+
+            protected override bool Reread()
+            {
+                NtxDbfTable pTable = (NtxDbfTable)pArea;
+                if (Current != null && pTable.Stale(Current))
+                {
+                    pTable.UnlockIdx(pTable.LockBag(Current));
+                }
+                return true;
+            }
         }
         #endregion
 
@@ -222,6 +234,33 @@ namespace SylaTra.DbfData
             return pTag;
         }
 
+        /// <summary>
+        /// On a shared open, another handle has written the file since this one read or wrote it:
+        /// the version in its header changed.
+        /// </summary>
+        bool Stale(DbfOrder order)
+        {
+            NTXINDEX pIndex = (NTXINDEX)order.Bag;
+            return fShared && File.Exists(pIndex.RealName) && rddFuncs.GetLEUInt16(ReadIdx(pIndex.RealName, 4), 2) != (ushort)pIndex.Version;
+        }
+
+        /// <summary>
+        /// On a shared open takes the file's lock and, when it is stale, reads the keys again;
+        /// returns the lock for UnlockIdx.
+        /// </summary>
+        Win32File LockBag(DbfOrder order)
+        {
+            NTXINDEX pIndex = (NTXINDEX)order.Bag;
+            Win32File pLock = LockIdx(pIndex.RealName);
+            if (Stale(order))
+            {
+                DbfOrder fresh = ReadBag(pIndex.RealName);
+                order.Keys = fresh.Keys;
+                pIndex.Version = ((NTXINDEX)fresh.Bag).Version;
+            }
+            return pLock;
+        }
+
         void WriteBags(bool fAll)
         {
             foreach (DbfOrder order in orders.Orders)
@@ -288,7 +327,7 @@ namespace SylaTra.DbfData
 
         DbfOrder ReadBag(string fileName)
         {
-            byte[] file = File.ReadAllBytes(fileName);
+            byte[] file = ReadIdx(fileName, 0);
             if (file.Length < NtxConst.NTXBLOCKSIZE)
             {
                 throw new DbfException("Index file is corrupted.", fileName);
@@ -424,7 +463,7 @@ namespace SylaTra.DbfData
             header.descend = (byte)(pTag.AscendKey ? 0 : 1);
             header.tag_name = pTag.TagName;
             pIndex.HeaderBuff = header.GetBuffer();
-            using (FileStream fs = new FileStream(pIndex.RealName, FileMode.Create, FileAccess.Write))
+            using (FileStream fs = new FileStream(pIndex.RealName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
             {
                 fs.Write(pIndex.HeaderBuff, 0, NtxConst.NTXBLOCKSIZE);
                 foreach (PAGEINFO page in pIndex.pages)
@@ -461,10 +500,15 @@ namespace SylaTra.DbfData
 
         /// <summary>
         /// Builds an index file (named after the order when none is given), replacing the order
-        /// of that file when it is open, makes it the active order and goes to the top.
+        /// of that file when it is open, makes it the active order and goes to the top. A read-only
+        /// open builds only a temporary index, in a file of its own.
         /// </summary>
-        public bool OrderCreate(string tagName, string keyExpr, string forExpr, string indexFile, bool ascend)
+        public bool OrderCreate(string tagName, string keyExpr, string forExpr, string indexFile, bool ascend, bool fTemporary = false)
         {
+            if (fReadonly && !fTemporary)
+            {
+                throw new DbfException(DbfErrorMessage.FileOpenReadonly, DataFileName);
+            }
             if (!GoCold())
             {
                 return false;
@@ -520,6 +564,10 @@ namespace SylaTra.DbfData
             {
                 return false;
             }
+            if (fReadonly)
+            {
+                throw new DbfException(DbfErrorMessage.FileOpenReadonly, DataFileName);
+            }
             GoCold();
             orders.Remove(order);
             File.Delete(((NTXINDEX)order.Bag).RealName);
@@ -568,6 +616,10 @@ namespace SylaTra.DbfData
 
         public bool Reindex()
         {
+            if (fReadonly)
+            {
+                throw new DbfException(DbfErrorMessage.FileOpenReadonly, DataFileName);
+            }
             foreach (DbfOrder order in orders.Orders)
             {
                 orders.Build(order);
@@ -637,7 +689,13 @@ namespace SylaTra.DbfData
             }
             if (fChanged)
             {
+                List<Win32File> locks = orders.Orders.ConvertAll(LockBag);
                 orders.Update(ulRec);
+                if (fShared)
+                {
+                    WriteBags(false);
+                }
+                locks.ForEach(UnlockIdx);
             }
             return true;
         }

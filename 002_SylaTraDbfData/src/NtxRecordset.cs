@@ -349,6 +349,7 @@ namespace SylaTra.DbfData
         public void Update()
         {
             table.UnLock();
+            table.Flush();
         }
 
         /// <summary>
@@ -476,7 +477,7 @@ namespace SylaTra.DbfData
             // IndexesClear or the next index build deletes.
             DeleteTmpIndexFile();
            _TmpIndexFileName = DbfUtils.GetTempFileName("cdx");
-            table.OrderCreate(IndexName, Expression, ForExpression, _TmpIndexFileName, Ascend);
+            table.OrderCreate(IndexName, Expression, ForExpression, _TmpIndexFileName, Ascend, true);
             _TmpIndexTag = Index;
         }
         public void CreateAndUseTmpIndex(string Expression, bool Ascend)
