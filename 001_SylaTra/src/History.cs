@@ -86,6 +86,8 @@ namespace SylaTra
 
         public static void Save()
         {
+            // A new account may not have the local application data folder yet.
+            Directory.CreateDirectory(Path);
             _dsHistory.WriteXml(XmlFile);
         }
 

@@ -215,7 +215,8 @@ namespace SylaTra
                 _RecordSet.CreateAndUseTmpIndex(prms.Expression, prms.ForExpression, prms.Ascend);
             else
             {
-                _RecordSet.Index = null;
+                // The temporary sort of an earlier filter gives way to the order the list names.
+                _RecordSet.Index = cmbIndex.SelectedIndex <= 0 ? null : cmbIndex.Text;
                 _RecordSet.Filter = prms.ForExpression;
             }
             RefreshData();

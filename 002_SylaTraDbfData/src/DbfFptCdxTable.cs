@@ -201,6 +201,19 @@ namespace SylaTra.DbfData
 			}
 		}
 
+		/// <summary>
+		/// Bit 0x01 of the table header's flags tells other programs that the production index
+		/// holds tags: set when it gets its first tag, cleared when it has none left.
+		/// </summary>
+		private void MarkTags(CDXBAG pIndex)
+		{
+			if (pIndex.fProduction && fHasTags != pIndex.lpTags.Count > 0)
+			{
+				fHasTags = pIndex.lpTags.Count > 0;
+				WriteDBHeader();
+			}
+		}
+
 		private CDXBAG OpenBag(string fileName)
 		{
 			CDXBAG pIndex = new CDXBAG();
@@ -650,6 +663,7 @@ namespace SylaTra.DbfData
 			SyncOrders();
 			WriteBag(pIndex);
 			UnlockIdx(pLock);
+			MarkTags(pIndex);
 			orders.SetOrderTo(order);
 			return GoTop();
 		}
@@ -676,6 +690,7 @@ namespace SylaTra.DbfData
 				UnlockIdx(pLock);
 				lpIndexes.Remove(pIndex);
 				File.Delete(pIndex.FileName);
+				MarkTags(pIndex);
 			}
 			else
 			{

@@ -199,6 +199,22 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void HeaderFlagsTagsOfTheProductionIndexOnly()
+        {
+            string file = FillPeople(false);
+            Func<int> flags = () => File.ReadAllBytes(file)[28];
+            using (var rs = new DbfRecordset(file, false, false))
+                rs.CreateIndex("BYAGE", "AGE", null, Path.Combine(dir, "other.cdx"));
+            Assert.Equal(0, flags() & 0x01);
+            using (var rs = new DbfRecordset(file, true, false))
+                rs.CreateIndex("BYNAME", "NAME", null);
+            Assert.Equal(1, flags() & 0x01);
+            using (var rs = new DbfRecordset(file, true, false))
+                rs.DeleteIndex("BYNAME");
+            Assert.Equal(0, flags() & 0x01);
+        }
+
+        [Fact]
         public void OrdKeyNoGotoAndCount()
         {
             using (var rs = new DbfRecordset(FillPeople(false), false, false))

@@ -2,12 +2,14 @@ using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
+using SylaTra.DbfData;
 using Xunit;
 
 namespace SylaTra.Tests
 {
     /// <summary>
-    /// Record editing, closing a tab, clearing the filter and an operator's type error (issue 12).
+    /// Record editing, closing a tab, clearing the filter, the chosen order under a filter, and an
+    /// operator's type error (issues 12 and 15).
     /// </summary>
     [Collection("Windows")]
     public class EditAndFilterTests : WindowTest
@@ -48,9 +50,14 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void EmptyFilterBoxesShowEveryRecordInRecordOrder()
+        public void AnEmptyKeyExpressionGivesTheOrderTheBoxNames()
         {
-            main.OpenTable(Table("t", "Bob", "Ann", "Cid"));
+            string file = Table("t", "Bob", "Ann", "Cid");
+            using (var rs = new DbfRecordset(file, false, false))
+                rs.CreateIndex("BYNAME", "UPPER(NAME)", null);
+            main.OpenTable(file);
+            Tab.cmbIndex.SelectedIndex = 1;
+            Raise(Tab.cmbIndex, "OnSelectionChangeCommitted", EventArgs.Empty);
             main.mnuFilter.PerformClick();
             ucFilter filter = Tab.ucFilter1;
             Action<string, string> apply = (expr, forExpr) =>
@@ -61,7 +68,9 @@ namespace SylaTra.Tests
             apply("UPPER(NAME)", "AGE > 10");
             Assert.Equal(new[] { "Ann", "Cid" }, Column(0));
             apply("", "AGE < 30");
-            Assert.Equal(new[] { "Bob", "Ann" }, Column(0));
+            Assert.Equal(new[] { "Ann", "Bob" }, Column(0));
+            Tab.cmbIndex.SelectedIndex = 0;
+            Raise(Tab.cmbIndex, "OnSelectionChangeCommitted", EventArgs.Empty);
             apply("", "");
             Assert.Equal(new[] { "Bob", "Ann", "Cid" }, Column(0));
         }

@@ -28,10 +28,10 @@ namespace SylaTra.Tests
 
         static WindowTest()
         {
-            // History keeps its list in the local application data folder: the tests get their own.
+            // History keeps its list in the local application data folder: the tests get their own,
+            // which does not exist yet, as on a new account.
             string data = Path.Combine(Path.GetTempPath(), "sylatra-history");
             if (Directory.Exists(data)) Directory.Delete(data, true);
-            Directory.CreateDirectory(Path.Combine(data, "data"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(data, "data"));
         }
 
