@@ -216,7 +216,7 @@ namespace SylaTra
 
         private System.Windows.Forms.Label lblTableName;
         private System.Windows.Forms.TextBox textBox1;
-        private System.Windows.Forms.DataGridView _fieldsGrid;
+        internal System.Windows.Forms.DataGridView _fieldsGrid;
         internal System.Windows.Forms.Button _cmdAddField;
         private System.Windows.Forms.Button btnCreate;
         private System.Windows.Forms.SaveFileDialog saveFileDialog1;

@@ -77,9 +77,13 @@ namespace SylaTra
                         maxLen = 20;
                     }
                     uint lenVal = 1;
-                    // TryParse sets lenVal to 0 when the text is not a number, so the initial 1
-                    // does not survive a bad entry.
+                    // TryParse sets lenVal to 0 when the text is not a number, so a bad entry or
+                    // 0 is set back to width 1.
                     uint.TryParse(e.Value.ToString(),out lenVal);
+                    if(lenVal == 0)
+                    {
+                        lenVal = 1;
+                    }
                     if(lenVal > maxLen)
                     {
                         lenVal = maxLen;
@@ -138,7 +142,8 @@ namespace SylaTra
             switch (type)
             {
                 case DbfFieldType.Character:
-                    // Character keeps the width as it was and only locks decimals.
+                    // Character unlocks the width and locks decimals.
+                    _fieldsGrid.Rows[rowIndex].Cells[2].ReadOnly = false;
                     _fieldsGrid.Rows[rowIndex].Cells[3].ReadOnly = true;
                     break;
                 case DbfFieldType.Date:
@@ -281,7 +286,9 @@ namespace SylaTra
                   
                 }
                 // In virtual mode, these writes go through CellValuePushed, so the default width
-                // and decimals also pass through its clamping into _Fields.
+                // and decimals also pass through its clamping into _Fields, which clamps by the
+                // new type stored first.
+                _Fields[_fieldsGrid.CurrentRow.Index].Type = type;
                 _fieldsGrid.CurrentRow.Cells[2].Value = byte1;
                 _fieldsGrid.CurrentRow.Cells[3].Value = byte2;
 

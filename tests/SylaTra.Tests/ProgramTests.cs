@@ -176,6 +176,30 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void ChangingAFieldsTypeGivesItsWidthAndUnlocksIt()
+        {
+            using (frmCreateTable frm = new frmCreateTable())
+            {
+                frm.Show();
+                frm._cmdAddField.PerformClick();
+                DataGridView grid = frm._fieldsGrid;
+                // t is the combo's item: 0 Character, 1 Date.
+                Action<int> type = t =>
+                {
+                    grid.CurrentCell = grid.Rows[0].Cells[1];
+                    grid.BeginEdit(true);
+                    ((ComboBox)grid.EditingControl).SelectedIndex = t;
+                    grid.CurrentCell = grid.Rows[0].Cells[0];
+                };
+                type(1);
+                Assert.True(grid.Rows[0].Cells[2].ReadOnly);
+                type(0);
+                Assert.Equal("10", grid.Rows[0].Cells[2].Value.ToString());
+                Assert.False(grid.Rows[0].Cells[2].ReadOnly);
+            }
+        }
+
+        [Fact]
         public void RecentFilesCommandsReloadViewDeleteEditAndSort()
         {
             string a = Table("a"), b = Table("b");
