@@ -80,11 +80,14 @@ namespace SylaTra
 
             e.Graphics.DrawLine(p, xclr.X + xclr.Width, xclr.Y, xclr.X, xclr.Y + xclr.Height);
             e.Graphics.DrawLine(p, xclr.X + xclr.Width, xclr.Y + 1, xclr.X, xclr.Y + 1 + xclr.Height);
+            p.Dispose();
+            btrush.Dispose();
 
             string stabtext = TabPages[e.Index].Text;
 
             Font nf = new Font(e.Font.FontFamily, this.Font.Size - 1);
             e.Graphics.DrawString(stabtext, nf, Brushes.Black, new PointF(r.X, r.Y));
+            nf.Dispose();
 
         }
 
