@@ -219,6 +219,7 @@ namespace SylaTra
             txtExpression.DragEnter += new DragEventHandler(txtExpression_DragEnter);
             txtExpression.DragDrop += new DragEventHandler(txtExpression_DragDrop);
             txtForExpression.AllowDrop = true;
+            txtForExpression.DragEnter += new DragEventHandler(txtExpression_DragEnter);
             txtForExpression.DragDrop += new DragEventHandler(txtForExpression_DragDrop);
             // One ErrorProvider shows a separate validation message beside each box.
             _errorProvider = new ErrorProvider(this);
@@ -277,6 +278,11 @@ namespace SylaTra
 
         private void txtExpression_DragEnter(object sender, DragEventArgs e)
         {
+            // Both boxes allow plain text in, with the Move effect the assist control drags with.
+            if (e.Data.GetDataPresent(DataFormats.Text))
+            {
+                e.Effect = DragDropEffects.Move;
+            }
         }
 
         private DbfData.IDbfRecordset _RecordSet;

@@ -9,7 +9,7 @@ namespace SylaTra.Tests
 {
     /// <summary>
     /// Record editing, closing a tab, clearing the filter, the chosen order under a filter, and an
-    /// operator's type error (issues 12 and 15).
+    /// operator's type error, text dropped into the filter's boxes (issues 12, 15 and 19).
     /// </summary>
     [Collection("Windows")]
     public class EditAndFilterTests : WindowTest
@@ -73,6 +73,24 @@ namespace SylaTra.Tests
             Raise(Tab.cmbIndex, "OnSelectionChangeCommitted", EventArgs.Empty);
             apply("", "");
             Assert.Equal(new[] { "Bob", "Ann", "Cid" }, Column(0));
+        }
+
+        [Fact]
+        public void BothExpressionBoxesTakeDroppedText()
+        {
+            using (ucFilter filter = new ucFilter())
+            {
+                foreach (string box in new[] { "txtExpression", "txtForExpression" })
+                {
+                    Control txt = filter.Controls.Find(box, true)[0];
+                    // The assist control drags a field's name with the Move effect.
+                    DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.Text, "AGE > 10"), 0, 0, 0, DragDropEffects.Move, DragDropEffects.None);
+                    Raise(txt, "OnDragEnter", e);
+                    Assert.Equal(DragDropEffects.Move, e.Effect);
+                    Raise(txt, "OnDragDrop", e);
+                    Assert.Equal("AGE > 10", txt.Text);
+                }
+            }
         }
 
         [Fact]
