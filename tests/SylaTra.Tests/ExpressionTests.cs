@@ -81,6 +81,28 @@ namespace SylaTra.Tests
             }
         }
 
+        // The stack machine and the julian-day decoder are internal, so they are reached by name.
+        [Fact]
+        public void ExecutorLikeAndJulianDecode()
+        {
+            var asm = typeof(DbfRecordset).Assembly;
+            Type itemType = asm.GetType("SylaTra.DbfData.Macro.CodeItem"), op = asm.GetType("SylaTra.DbfData.Macro.PseudoCode");
+            var items = (System.Collections.IList)Activator.CreateInstance(asm.GetType("SylaTra.DbfData.Macro.CodeItems"));
+            foreach (var code in new[] { Tuple.Create("PushObject", "HELLO"), Tuple.Create("PushObject", "ELL"), Tuple.Create("Like", (string)null) })
+            {
+                object item = Activator.CreateInstance(itemType);
+                itemType.GetField("op").SetValue(item, Enum.Parse(op, code.Item1));
+                itemType.GetField("value").SetValue(item, code.Item2);
+                items.Add(item);
+            }
+            object executor = Activator.CreateInstance(asm.GetType("SylaTra.DbfData.Macro.DbfExecutor"), true);
+            Assert.Equal(true, executor.GetType().GetMethod("Execute").Invoke(executor, new object[] { items, null }));
+
+            var ymd = new object[] { 2451545 + 31 + 14, 0, 0, 0 };
+            asm.GetType("SylaTra.DbfData.Macro.DbfFunctions").GetMethod("DateDecode").Invoke(null, ymd);
+            Assert.Equal(new object[] { 2000, 2, 15 }, ymd.Skip(1));
+        }
+
         [Fact]
         public void FilterLimitsTheMovesUntilCleared()
         {

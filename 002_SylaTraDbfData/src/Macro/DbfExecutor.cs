@@ -144,10 +144,10 @@ namespace SylaTra.DbfData.Macro
 				}
 				case PseudoCode.Like:
 				{
-					// Operands are popped in reverse order here: v1 is the top of the stack, so
-					// the second operand pushed is the one searched for inside the first.
-					v1 = stack.Pop();
+					// The right operand is on top, so it is popped first; it is searched for
+					// inside the left one.
 					v2 = stack.Pop();
+					v1 = stack.Pop();
 					stack.Push(Like(v1,v2));
 					i ++;
 					break;

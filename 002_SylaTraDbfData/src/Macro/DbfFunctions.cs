@@ -1028,10 +1028,10 @@ namespace SylaTra.DbfData.Macro
                 t2 = (4000 * (lJulian + 1)) / 1461001;
                 lJulian -= (1461 * t2) / 4 - 31;
                 lMonth = (80 * lJulian) / 2447;
+                lDay = lJulian - (2447 * lMonth) / 80;
                 t3 = lMonth / 11;
                 lYear = t2 + t3 + (t1 - 49) * 100;
                 lMonth = lMonth + 2 - t3 * 12;
-                lDay = lJulian - (2447 * lMonth) / 80;
             }
             else lYear = lMonth = lDay = 0;
             plYear = lYear;
