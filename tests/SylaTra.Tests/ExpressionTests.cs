@@ -81,6 +81,21 @@ namespace SylaTra.Tests
             }
         }
 
+        [Fact]
+        public void BuiltInsOnEdgeInputs()
+        {
+            using (var rs = new DbfRecordset(Fill(false, "ANNA"), false, false))
+            {
+                rs.MoveFirst();
+                Assert.Equal("ab  ", rs.Eval("PADR('ab',4,'')"));
+                Assert.Equal("  ab", rs.Eval("PADL('ab',4,'')"));
+                Assert.Equal("", rs.Eval("SUBSTR('abc',5,2)"));
+                Assert.Equal(-2, rs.Eval("INT(-2.5)"));
+                Assert.Equal("SylaTra.DbfData for Windows", rs.Eval("VERSION()"));
+                Assert.Equal("SylaTra.DbfData for Windows Dec 1 2012", rs.Eval("VERSION(1)"));
+            }
+        }
+
         // The stack machine and the julian-day decoder are internal, so they are reached by name.
         [Fact]
         public void ExecutorLikeAndJulianDecode()

@@ -13,9 +13,9 @@ namespace SylaTra.DbfData.Macro
         
         static NumberFormatInfo _NumberFormat;
 
-        public string VERSION()
+        public static string VERSION(List<object> value)
         {
-            return _verson;
+            return value == null ? _verson : VERSION(Convert.ToInt32(value[0]));
         }
 
         /// <summary>
@@ -57,9 +57,9 @@ namespace SylaTra.DbfData.Macro
         }
 
         /// <summary>
-        /// Lookup order is fixed: public methods of DbfFunctions first, then public instance
-        /// methods of the host engine, and vm.CallFunction only as a last resort. A built-in
-        /// therefore hides any host method or host function with the same name.
+        /// Lookup order is fixed: public methods of DbfFunctions that take the argument list first,
+        /// then public instance methods of the host engine, and vm.CallFunction only as a last
+        /// resort. A built-in therefore hides any host method or host function with the same name.
         /// </summary>
         internal static object CallFunctionFromVM(IDbfMashine vm, DbfTermFunction func, List<object> prms)
         {
@@ -79,7 +79,7 @@ namespace SylaTra.DbfData.Macro
             object ret;
 
             Type type = typeof(DbfFunctions);
-            MethodInfo mi = type.GetMethod(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+            MethodInfo mi = type.GetMethod(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase, null, new Type[] { typeof(List<object>) }, null);
 
             if (mi != null)
             {
@@ -1498,8 +1498,8 @@ namespace SylaTra.DbfData.Macro
 
         /// <summary>
         /// The pad can be several chars. It is repeated and the result is cut to n, so PADR("ab",
-        /// 5, "xy") is "abxyx". A longer input is truncated: PADR("abcdef", 3) is "abc". The pad
-        /// defaults to one space.
+        /// 5, "xy") is "abxyx". A longer input is truncated: PADR("abcdef", 3) is "abc". An omitted
+        /// or empty pad is one space.
         /// </summary>
         public static string PADR(List<object> value)
         {
@@ -1530,7 +1530,7 @@ namespace SylaTra.DbfData.Macro
                     throw new DbfException(String.Format("Error call PADR ! invalide argument 3 type '{0}'!", value.GetType()));
                 }
             }
-            else
+            if (v1.Length == 0)
             {
                 v1 = " ";
             }
@@ -1545,7 +1545,7 @@ namespace SylaTra.DbfData.Macro
 
         /// <summary>
         /// The pad is prepended until the length reaches n, then the leftmost n chars are kept.
-        /// With the default single-space pad, PADL("ab", 4) is "  ab".
+        /// With the default single-space pad, also used for an empty pad, PADL("ab", 4) is "  ab".
         /// </summary>
         public static string PADL(List<object> value)
         {
@@ -1576,7 +1576,7 @@ namespace SylaTra.DbfData.Macro
                     throw new DbfException("Error call PADL ! invalide argument type!");
                 }
             }
-            else
+            if (v1.Length == 0)
             {
                 v1 = " ";
             }
@@ -1732,7 +1732,7 @@ namespace SylaTra.DbfData.Macro
                 // instead of throwing.
                 if (v.Length - len - start < 0)
                 {
-                    return v.Substring(start);
+                    return start > v.Length ? "" : v.Substring(start);
                 }
                 else
                 {
@@ -1794,7 +1794,7 @@ namespace SylaTra.DbfData.Macro
             {
                 double d = Convert.ToDouble(value[0]);
 
-                d = Math.Floor(d);
+                d = Math.Truncate(d);
 
                 return Convert.ToInt32(d);
             }
