@@ -96,6 +96,17 @@ namespace SylaTra.Tests
             }
         }
 
+        [Fact]
+        public void LexerReadsHexLettersAndBareLineFeeds()
+        {
+            using (var rs = new DbfRecordset(Fill(false, "ANNA"), false, false))
+            {
+                rs.MoveFirst();
+                Assert.Equal(255L, rs.Eval("0xFF"));
+                Assert.Equal(1.0, rs.Eval("AGE\nNAME"));
+            }
+        }
+
         // The stack machine and the julian-day decoder are internal, so they are reached by name.
         [Fact]
         public void ExecutorLikeAndJulianDecode()

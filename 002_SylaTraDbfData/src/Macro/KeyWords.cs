@@ -65,8 +65,8 @@ namespace SylaTra.DbfData.Macro
 			keywords.Add("TRUE", Tokens.TRUE);
 		}
 		/// <summary>
-		/// Terminators end a word. '\n' is not in this set, so the word loop in GetWord does not
-		/// stop at a bare line feed; '_' is also absent and stays part of a word.
+		/// Terminators end a word, so the word loop in GetWord stops at a line break; '_' is
+		/// absent and stays part of a word.
 		/// </summary>
 		static public bool IsTerm(char c)
 		{                        
@@ -104,6 +104,7 @@ namespace SylaTra.DbfData.Macro
 				case '}':
 				case '~':
 				case '\r':
+				case '\n':
 				case '\t':
 				case ' ':
 				case '\u000B':
@@ -384,7 +385,7 @@ namespace SylaTra.DbfData.Macro
 				{
 					i += 2;
 					len += 2;
-					while ( i<slen && char.IsNumber(s[i]))
+					while ( i<slen && Uri.IsHexDigit(s[i]))
 					{
 						i++;
 						len ++;
