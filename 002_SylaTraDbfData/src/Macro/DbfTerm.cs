@@ -49,7 +49,7 @@ namespace SylaTra.DbfData.Macro
         }
         public override string ToString()
         {
-            return token.ToString() + " " + value.ToString();
+            return token.ToString() + " " + value;
         }
     }
 

@@ -80,7 +80,8 @@ namespace SylaTra.DbfData.Macro
 				return;
 			}
       string msg = s + "\r\n line: " + errorWord.Line + " start: " + errorWord.LineOffset + " len: " + errorWord.Length;
-      msg += "\r\n\r\nSource:" + Text.Substring(errorWord.Offset, errorWord.Length);
+      if( errorWord.Offset >= 0 )
+        msg += "\r\n\r\nSource:" + Text.Substring(errorWord.Offset, errorWord.Length);
       throw new DbfException(msg);
 		}
 	}
