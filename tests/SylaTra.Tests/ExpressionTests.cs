@@ -82,6 +82,54 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void BuiltInsOnEdgeInputs()
+        {
+            using (var rs = new DbfRecordset(Fill(false, "ANNA"), false, false))
+            {
+                rs.MoveFirst();
+                Assert.Equal("ab  ", rs.Eval("PADR('ab',4,'')"));
+                Assert.Equal("  ab", rs.Eval("PADL('ab',4,'')"));
+                Assert.Equal("", rs.Eval("SUBSTR('abc',5,2)"));
+                Assert.Equal(-2, rs.Eval("INT(-2.5)"));
+                Assert.Equal("SylaTra.DbfData for Windows", rs.Eval("VERSION()"));
+                Assert.Equal("SylaTra.DbfData for Windows Dec 1 2012", rs.Eval("VERSION(1)"));
+            }
+        }
+
+        [Fact]
+        public void LexerReadsHexLettersAndBareLineFeeds()
+        {
+            using (var rs = new DbfRecordset(Fill(false, "ANNA"), false, false))
+            {
+                rs.MoveFirst();
+                Assert.Equal(255L, rs.Eval("0xFF"));
+                Assert.Equal(1.0, rs.Eval("AGE\nNAME"));
+            }
+        }
+
+        // The stack machine and the julian-day decoder are internal, so they are reached by name.
+        [Fact]
+        public void ExecutorLikeAndJulianDecode()
+        {
+            var asm = typeof(DbfRecordset).Assembly;
+            Type itemType = asm.GetType("SylaTra.DbfData.Macro.CodeItem"), op = asm.GetType("SylaTra.DbfData.Macro.PseudoCode");
+            var items = (System.Collections.IList)Activator.CreateInstance(asm.GetType("SylaTra.DbfData.Macro.CodeItems"));
+            foreach (var code in new[] { Tuple.Create("PushObject", "HELLO"), Tuple.Create("PushObject", "ELL"), Tuple.Create("Like", (string)null) })
+            {
+                object item = Activator.CreateInstance(itemType);
+                itemType.GetField("op").SetValue(item, Enum.Parse(op, code.Item1));
+                itemType.GetField("value").SetValue(item, code.Item2);
+                items.Add(item);
+            }
+            object executor = Activator.CreateInstance(asm.GetType("SylaTra.DbfData.Macro.DbfExecutor"), true);
+            Assert.Equal(true, executor.GetType().GetMethod("Execute").Invoke(executor, new object[] { items, null }));
+
+            var ymd = new object[] { 2451545 + 31 + 14, 0, 0, 0 };
+            asm.GetType("SylaTra.DbfData.Macro.DbfFunctions").GetMethod("DateDecode").Invoke(null, ymd);
+            Assert.Equal(new object[] { 2000, 2, 15 }, ymd.Skip(1));
+        }
+
+        [Fact]
         public void FilterLimitsTheMovesUntilCleared()
         {
             using (var rs = new DbfRecordset(Fill(false, "ANNA", "BORIS", "CLARA", "DORA"), false, false))
