@@ -1585,13 +1585,17 @@ namespace SylaTra.DbfData
                     break;
 
                 case 3:     // Date
+                    // 3- and 4-byte dates hold the Julian day PutValue stores; a blank (zero) day
+                    // returns DateTime.MinValue, the same as a blank text date.
                     if (pField.Len == 3)
                     {
-                        rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 3);
+                        Int32 lDate = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 3);
+                        pItem = (lDate != 0) ? rddFuncs.ToDateTime(lDate, 0) : DateTime.MinValue;
                     }
                     else if (pField.Len == 4)
                     {
-                        rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4);
+                        Int32 lDate = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4);
+                        pItem = (lDate != 0) ? rddFuncs.ToDateTime(lDate, 0) : DateTime.MinValue;
                     }
                     else if (pField.Len == 8)
                     {
@@ -1619,7 +1623,8 @@ namespace SylaTra.DbfData
                     break;
 
                 case 21:    // 4 byte time
-                    rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4);
+                    // Milliseconds since midnight, returned as that time of day on DateTime.MinValue.
+                    pItem = DateTime.MinValue.AddMilliseconds(rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4));
                     break;
 
                 case 8:     // Time
@@ -2032,7 +2037,7 @@ namespace SylaTra.DbfData
                 }
                 else if (pField.uiType == 6)        // Integer
                 {
-                    Int32 lValue;
+                    Int64 lValue;
                     Double dValue;
                     Int32 iLimitSize;
                     // iLimitSize is the smallest byte width that holds the value, or 99 when a
@@ -2041,7 +2046,7 @@ namespace SylaTra.DbfData
                     if (pField.Dec != 0)
                     {
                         dValue = rddFuncs.NumDecConv(Convert.ToDouble(pItem), -(Int32)pField.Dec);
-                        lValue = (Int32)dValue;
+                        lValue = (Int64)dValue;
                         if (!rddFuncs.DoubleLimitInt64(dValue))
                         {
                             iLimitSize = 99;
@@ -2055,7 +2060,7 @@ namespace SylaTra.DbfData
                     else if (pItem is Double)
                     {
                         dValue = Convert.ToDouble(pItem);
-                        lValue = (Int32)dValue;
+                        lValue = (Int64)dValue;
                         if (!rddFuncs.DoubleLimitInt64(dValue))
                         {
                             iLimitSize = 99;
@@ -2068,7 +2073,7 @@ namespace SylaTra.DbfData
                     }
                     else
                     {
-                        lValue = Convert.ToInt32(pItem);
+                        lValue = Convert.ToInt64(pItem);
                         dValue = lValue;
                         iLimitSize = rddFuncs.LimitInt8(lValue) ? 1 : rddFuncs.LimitInt16(lValue) ? 2
                             : rddFuncs.LimitInt24(lValue) ? 3 : rddFuncs.LimitInt32(lValue) ? 4 : 8;
@@ -2088,7 +2093,7 @@ namespace SylaTra.DbfData
                             break;
 
                         case 3:
-                            rddFuncs.PutLEUInt24(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], lValue);
+                            rddFuncs.PutLEUInt24(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], (Int32)lValue);
                             break;
 
                         case 4:

@@ -997,6 +997,7 @@ namespace SylaTra.DbfData
                     value is System.UInt32 ||
                     value is System.Int16 ||
                     value is System.UInt16||
+                    value is System.Int64 ||
                     value is double ||
                     value is decimal)
                     return true;
@@ -1037,12 +1038,11 @@ namespace SylaTra.DbfData
 	and lay it out into the given field length with the decimal
 	point inserted at the appropriate place. */
 
-            if (pNumber is Double || pNumber is System.DateTime || pNumber is System.UInt32)
+            if (pNumber is Double || pNumber is System.UInt32 || pNumber is System.Int64)
             {
                 double d;
           
-                    // DateTime does not convert to double, so that type throws here instead of
-                    // reaching the integer branch.
+                    // Dates are laid out as long integers in the branch below.
                     d = Convert.ToDouble(pNumber);
 
                 if (Double.IsNaN(d) || Double.IsInfinity(d))
@@ -1286,21 +1286,21 @@ namespace SylaTra.DbfData
         /// </summary>
         /// <param name="l"></param>
         /// <returns></returns>
-        public static bool LimitInt8(int l)
+        public static bool LimitInt8(long l)
         {
             return (-128 <= l && l <= 127);
         }
 
-        public static bool LimitInt16(int l)
+        public static bool LimitInt16(long l)
         {
             return  -32768 <= l  && l <= 32767;
         }
-        public static bool LimitInt24(int l)
+        public static bool LimitInt24(long l)
         {
             return -8388608L <= l && l <= 8388607L;
 
         }
-        public static bool LimitInt32(int l)
+        public static bool LimitInt32(long l)
         {
             return int.MinValue <= l && l <= int.MaxValue;
         }
