@@ -461,8 +461,10 @@ namespace SylaTra.DbfData
                             // backward, so the number is right-aligned. The loop ends when the
                             // digits run out or the field is full. Example: 42 in a 5-byte field
                             // puts '4' and '2' in the last two bytes, and 0 writes a single '0' in
-                            // the last byte.
+                            // the last byte. The field is cleared to spaces first, so no digits of
+                            // the record the buffer held before are left in front.
                             UInt32 j = fieldSize;
+                            rddFuncs.MemSet(pRecord, recordPos, 32, (Int32)fieldSize);
                             do
                             {
                                 pRecord[recordPos + --j] = (Byte)(tempValue % 10 + '0');
@@ -2593,7 +2595,7 @@ namespace SylaTra.DbfData
                     case 7:       // Double data type.
                     case 14:
                         pFieldHeader.Type = 'B';
-                        pFieldHeader.Len = 8;
+                        pField.Len = 8;
                         pFieldHeader.Len = pField.Len;
                         pFieldHeader.Dec = pField.Dec;
                         uiRecordLen += pField.Len;
@@ -2709,20 +2711,19 @@ namespace SylaTra.DbfData
                     return false;
                 }
 
+                // AddField has already set the field's offset and added its width to uiRecordLen.
                 DBFFIELD pFieldHeader = new DBFFIELD();
                 pFieldHeaders.Add(pFieldHeader);
                 pFieldHeader.Name = pField.Name;
-                pFieldOffset[FieldCount - 1] = uiRecordLen;
 
                 if (TableType == DBFTableType.VisualFox)
                 {
-                    rddFuncs.PutLEUint16(pFieldHeader.Reserved1, (Int16)uiRecordLen);
+                    rddFuncs.PutLEUint16(pFieldHeader.Reserved1, (Int16)pFieldOffset[FieldCount - 1]);
                 }
                 pFieldHeader.FieldFlags = pField.Flags;
                 pFieldHeader.Type = '0';
                 pFieldHeader.Len = pField.Len & 0xff;
                 pFieldHeader.Dec = pField.Len >> 8;
-                uiRecordLen += pField.Len;
             }
 
             // The table stays exclusive and writable while its structure is written.
@@ -3518,6 +3519,12 @@ namespace SylaTra.DbfData
                     fAutoInc = true;
                     pField.Step = pFieldHeader.Step;
                 }
+            }
+            if (!rc)
+            {
+                Close();
+                lpdbOpenInfo = null;
+                return rc;
             }
             ulValue = null;
             if (RddInfo(RddNode, 41, pOpenInfo.ulConnection, ref ulValue))

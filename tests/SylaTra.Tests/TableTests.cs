@@ -270,6 +270,75 @@ namespace SylaTra.Tests
             string error;
             Assert.Null(DbfUtils.OpenDbf(file, false, false, out error));
             Assert.Contains("0x68", error);
+
+            // An unknown field type fails the open rather than leaving only the fields before it.
+            file = Fill(false, "A", "B");
+            using (var fs = File.OpenWrite(file)) { fs.Position = 32 + 32 + 11; fs.WriteByte((byte)'X'); }
+            using (IDbfRecordset rs = DbfUtils.OpenDbf(file, false, false, out error))
+                Assert.Equal(0, rs.FieldCount);
+        }
+
+        [Fact]
+        public void BinaryDatesTimesAndBigIntegersRoundTrip()
+        {
+            string file = Path.Combine(dir, "bin.dbf");
+            var day = new DateTime(2024, 3, 15);
+            using (var rs = DbfRecordset.Create(file, new List<DbfFieldInfo> {
+                new DbfFieldInfo("D3", DbfFieldType.Date, 3), new DbfFieldInfo("D4", DbfFieldType.Date, 4),
+                new DbfFieldInfo("BIG", DbfFieldType.Integer, 8), new DbfFieldInfo("AT", DbfFieldType.DateTime, 4) }))
+            {
+                rs.AddNew();
+                rs["D3"] = day;
+                rs["D4"] = day;
+                rs["BIG"] = 5e9;
+                rs.Update();
+            }
+            // The 4-byte time field holds milliseconds since midnight at record offset 1 + 3 + 4 + 8.
+            byte[] bytes = File.ReadAllBytes(file);
+            BitConverter.GetBytes(47107000).CopyTo(bytes, BitConverter.ToUInt16(bytes, 8) + 16);
+            File.WriteAllBytes(file, bytes);
+            using (var rs = new DbfRecordset(file))
+            {
+                rs.MoveFirst();
+                Assert.Equal(day, rs["D3"]);
+                Assert.Equal(day, rs["D4"]);
+                Assert.Equal(5000000000L, Convert.ToInt64(rs["BIG"]));
+                rs.Edit();
+                rs["BIG"] = (long)rs["BIG"] + 1;
+                rs.Update();
+                Assert.Equal(5000000001L, rs["BIG"]);
+                Assert.Equal(new TimeSpan(13, 5, 7), ((DateTime)rs["AT"]).TimeOfDay);
+            }
+        }
+
+        [Fact]
+        public void CreateLaysOutNullFlagsAndAutoincrementDigits()
+        {
+            string file = Path.Combine(dir, "flags.dbf");
+            var fields = new List<DbfFieldInfo> { new DbfFieldInfo("NAME", DbfFieldType.Character, 10), new DbfFieldInfo("ID", DbfFieldType.Numeric, 5) };
+            fields[0].Flags = DbfFieldFlags.Nullable;
+            fields[1].Flags = DbfFieldFlags.Autoinc;
+            DbfRecordset.Create(file, fields).Close();
+            // The hidden flag field of the nullable NAME takes one byte after ID, at offset 16.
+            byte[] header = File.ReadAllBytes(file);
+            Assert.Equal(17, BitConverter.ToUInt16(header, 10));
+            Assert.Equal(16, BitConverter.ToUInt16(header, 32 + 64 + 12));
+            double first;
+            using (var rs = new DbfRecordset(file))
+            {
+                rs.AddNew();
+                rs["NAME"] = "A";
+                rs.Update();
+                first = Convert.ToDouble(rs["ID"]);
+                rs.Edit();
+                rs["ID"] = 999;
+                rs.Update();
+                // The new record starts from the buffer of the one holding 999.
+                rs.AddNew();
+                rs["NAME"] = "B";
+                rs.Update();
+                Assert.Equal(first + 1, Convert.ToDouble(rs["ID"]));
+            }
         }
     }
 }
