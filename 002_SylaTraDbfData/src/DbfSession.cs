@@ -89,12 +89,12 @@ namespace SylaTra.DbfData
         }
 
         /// <summary>
-        /// Returns null when the alias is taken for the area: the session keeps no alias table, so
-        /// every alias is free.
+        /// Returns the alias allocated for the area, or null when it is taken: the session keeps no
+        /// alias table, so every alias is free.
         /// </summary>
         public string rddAllocWorkAreaAlias(string szAlias, uint uiArea)
         {
-            return null;
+            return szAlias;
         }
 
         /// <summary>

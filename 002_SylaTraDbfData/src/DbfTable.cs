@@ -1517,15 +1517,15 @@ namespace SylaTra.DbfData
 
         public override Boolean GetRec(Byte[] pBuffer)
         {
-            // With a non-null buffer the current record is loaded first. With null, the method
-            // post-processes pRecord after a raw read from ReadRecord.
+            // With a non-null buffer the current record is loaded first and copied into it. With
+            // null, the method post-processes pRecord after a raw read from ReadRecord.
             if (pBuffer != null)
             {
                 if (!fValidBuffer && !ReadRecord())
                 {
                     return false;
                 }
-                pBuffer = this.pRecord;
+                rddFuncs.MemCopy(pBuffer, this.pRecord, (Int32)uiRecordLen);
             }
             else if (pRecord[0] == 'D' || pRecord[0] == 'E')
             {

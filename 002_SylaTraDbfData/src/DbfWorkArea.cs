@@ -1006,7 +1006,7 @@ namespace SylaTra.DbfData
             if (pInfo.atomAlias != null && pInfo.atomAlias.Length > 0)
             {
                 atomAlias = Session.rddAllocWorkAreaAlias(pInfo.atomAlias, pInfo.uiArea);
-                if (atomAlias != null)
+                if (atomAlias == null)
                 {
                     Close();
                     return false;
@@ -1199,7 +1199,7 @@ namespace SylaTra.DbfData
                         break;
                     if (pTransInfo.dbsci.itmCobWhile != null)
                     {
-                        if (!_Eval(pTransInfo.dbsci.itmCobWhile))
+                        if (!EvalBlock(pTransInfo.dbsci.itmCobWhile.itmBlock))
                             return false;
                         if ((valResult is bool) && (bool)valResult == false)
                             break;
@@ -1210,7 +1210,7 @@ namespace SylaTra.DbfData
                      */
                     if (pTransInfo.dbsci.itmCobFor != null)
                     {
-                        if (!_Eval(pTransInfo.dbsci.itmCobFor))
+                        if (!EvalBlock(pTransInfo.dbsci.itmCobFor.itmBlock))
                             return false;
                         // Unlike _Eval, a non-bool FOR result here counts as no match, so the
                         // record is not copied.
@@ -1250,6 +1250,7 @@ namespace SylaTra.DbfData
         {
             bool deleted = false;
             byte[] pBuffer = null;
+            object pRecSize = null;
             bool result;
 
             if (!_Deleted(ref deleted))
@@ -1261,6 +1262,11 @@ namespace SylaTra.DbfData
             // kept; in every other case values are copied field by field.
             if ((pTransInfo.uiFlags & DBT_MATCHSTRUCTURE) != 0 && (pTransInfo.uiFlags & DBT_DONTDELETE) != 0)
             {
+                if (!Info(7, ref pRecSize))     // record length
+                {
+                    return false;
+                }
+                pBuffer = new byte[(uint)pRecSize];
                 if (!GetRec(pBuffer))
                 {
                     return false;
