@@ -584,14 +584,12 @@ namespace SylaTra.DbfData
         }
 
         /// <summary>
-        /// Each 4-byte group is shifted within 32 bits and the two groups are ORed together with no
-        /// 32-bit offset. The result therefore never exceeds 32 bits.
+        /// Big-endian read of eight bytes: the first four are the high 32 bits.
         /// </summary>
         public static UInt64 ToUInt64(byte[] p, int offset)
         {
             UInt64 j;
-            j = ((UInt64)(p[offset]<<24) | (UInt64)(p[offset + 1] << 16) | (UInt64)(p[offset + 2] << 8) | (UInt64)(p[offset + 3]))| 
-                ((UInt64)(p[offset + 4] << 24) | (UInt64)(p[offset + 5] << 16) | (UInt64)(p[offset + 6] << 8) | (UInt64)(p[offset + 7]));
+            j = ((UInt64)ToUIntBE(p, offset, 4) << 32) | ToUIntBE(p, offset + 4, 4);
             return j;
         }
 
