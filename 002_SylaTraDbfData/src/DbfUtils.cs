@@ -237,6 +237,12 @@ namespace SylaTra.DbfData
                     return Encoding.GetEncoding(1255);
                 case 0x7E: //win CP1256
                     return Encoding.GetEncoding(1256);
+                case 0x04: //Mac
+                    return Encoding.GetEncoding(10000);
+                case 0x98: //Mac OS Greek
+                    return Encoding.GetEncoding(10006);
+                case 0x97: //Mac OS CE
+                    return Encoding.GetEncoding(10029);
                 default:
                     return Encoding.Default;
             }
@@ -326,8 +332,8 @@ namespace SylaTra.DbfData
             }
             else if (srcField.Type == DbfFieldType.Numeric)
             {
-                // The formatted text from the Dec branch is overwritten on the next line, so the
-                // result is always the plain Convert.ToString text.
+                // With decimals the text keeps the source's decimal count; otherwise it is the
+                // plain Convert.ToString text.
                 if (distField.Type == DbfFieldType.Character)
                 {
                     if (srcField.Dec > 0)
@@ -335,7 +341,8 @@ namespace SylaTra.DbfData
                         string numFormat = "{0:F" + srcField.Dec.ToString() + "}";
                         newValue = string.Format(numFormat, value);
                     }
-                    newValue = Convert.ToString(value);
+                    else
+                        newValue = Convert.ToString(value);
                     return true;
                 }
                 else if (distField.Type == DbfFieldType.Date)
