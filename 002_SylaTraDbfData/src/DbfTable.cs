@@ -1781,10 +1781,10 @@ namespace SylaTra.DbfData
 
             // If the field has the NULL flag set, overrite the pItem with a null value.
             uiIndex = this.uNullFlagField;
-            // pField.bNullPos is ANDed with the first byte of the hidden null-flag field, and a
-            // non-zero result turns the value into null. A null-flag field index of 0 or a
-            // bNullPos of 0 skips the check.
-            if (uiIndex != 0 && pField.bNullPos != 0 && (pRecord[pFieldOffset[(Int32)uiIndex]] & pField.bNullPos) != 0)
+            // A nullable field's bNullPos is its bit number in the hidden null-flag field, low bit
+            // of the first byte first; a set bit turns the value into null. A null-flag field
+            // index of 0 skips the check.
+            if (uiIndex != 0 && (pField.Flags & DbfFieldFlags.Nullable) != 0 && (pRecord[pFieldOffset[(Int32)uiIndex] + (pField.bNullPos >> 3)] & (1 << (pField.bNullPos & 7))) != 0)
             {
                 pItem = null;
             }

@@ -312,7 +312,7 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void CreateLaysOutNullFlagsAndAutoincrementDigits()
+        public void NullFlagsAndAutoincrementFields()
         {
             string file = Path.Combine(dir, "flags.dbf");
             var fields = new List<DbfFieldInfo> { new DbfFieldInfo("NAME", DbfFieldType.Character, 10), new DbfFieldInfo("ID", DbfFieldType.Numeric, 5) };
@@ -338,6 +338,17 @@ namespace SylaTra.Tests
                 rs["NAME"] = "B";
                 rs.Update();
                 Assert.Equal(first + 1, Convert.ToDouble(rs["ID"]));
+            }
+            // Bit 0 of the flag byte is NAME's: set in the first record, NAME reads null there.
+            header = File.ReadAllBytes(file);
+            header[BitConverter.ToUInt16(header, 8) + 16] = 1;
+            File.WriteAllBytes(file, header);
+            using (var rs = new DbfRecordset(file))
+            {
+                rs.MoveFirst();
+                Assert.Null(rs["NAME"]);
+                rs.MoveNext();
+                Assert.Equal("B", Name(rs));
             }
         }
     }
