@@ -1659,7 +1659,7 @@ namespace SylaTra.DbfData
                         switch (pField.Len)
                         {
                             case 1:
-                                ulValue = pRecord[pFieldOffset[(Int32)uiIndex]];
+                                ulValue = (SByte)pRecord[pFieldOffset[(Int32)uiIndex]];
                                 break;
 
                             case 2:
@@ -1692,15 +1692,15 @@ namespace SylaTra.DbfData
                         switch (pField.Len)
                         {
                             case 1:
-                                pItem = (Int32)pRecord[pFieldOffset[(Int32)uiIndex]];
+                                pItem = (Int32)(SByte)pRecord[pFieldOffset[(Int32)uiIndex]];
                                 break;
 
                             case 2:
-                                pItem = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 2);
+                                pItem = (Int32)(Int16)rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 2);
                                 break;
 
                             case 3:
-                                pItem = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 3);
+                                pItem = rddFuncs.GetLEInt24(pRecord, (Int32)pFieldOffset[(Int32)uiIndex]);
                                 break;
 
                             case 4:

@@ -285,12 +285,14 @@ namespace SylaTra.Tests
             var day = new DateTime(2024, 3, 15);
             using (var rs = DbfRecordset.Create(file, new List<DbfFieldInfo> {
                 new DbfFieldInfo("D3", DbfFieldType.Date, 3), new DbfFieldInfo("D4", DbfFieldType.Date, 4),
-                new DbfFieldInfo("BIG", DbfFieldType.Integer, 8), new DbfFieldInfo("AT", DbfFieldType.DateTime, 4) }))
+                new DbfFieldInfo("BIG", DbfFieldType.Integer, 8), new DbfFieldInfo("AT", DbfFieldType.DateTime, 4),
+                new DbfFieldInfo("SMALL", DbfFieldType.Integer, 2) }))
             {
                 rs.AddNew();
                 rs["D3"] = day;
                 rs["D4"] = day;
                 rs["BIG"] = 5e9;
+                rs["SMALL"] = -5;
                 rs.Update();
             }
             // The 4-byte time field holds milliseconds since midnight at record offset 1 + 3 + 4 + 8.
@@ -308,6 +310,7 @@ namespace SylaTra.Tests
                 rs.Update();
                 Assert.Equal(5000000001L, rs["BIG"]);
                 Assert.Equal(new TimeSpan(13, 5, 7), ((DateTime)rs["AT"]).TimeOfDay);
+                Assert.Equal(-5, rs["SMALL"]);
             }
         }
 
