@@ -461,8 +461,10 @@ namespace SylaTra.DbfData
                             // backward, so the number is right-aligned. The loop ends when the
                             // digits run out or the field is full. Example: 42 in a 5-byte field
                             // puts '4' and '2' in the last two bytes, and 0 writes a single '0' in
-                            // the last byte.
+                            // the last byte. The field is cleared to spaces first, so no digits of
+                            // the record the buffer held before are left in front.
                             UInt32 j = fieldSize;
+                            rddFuncs.MemSet(pRecord, recordPos, 32, (Int32)fieldSize);
                             do
                             {
                                 pRecord[recordPos + --j] = (Byte)(tempValue % 10 + '0');
@@ -1515,15 +1517,15 @@ namespace SylaTra.DbfData
 
         public override Boolean GetRec(Byte[] pBuffer)
         {
-            // With a non-null buffer the current record is loaded first. With null, the method
-            // post-processes pRecord after a raw read from ReadRecord.
+            // With a non-null buffer the current record is loaded first and copied into it. With
+            // null, the method post-processes pRecord after a raw read from ReadRecord.
             if (pBuffer != null)
             {
                 if (!fValidBuffer && !ReadRecord())
                 {
                     return false;
                 }
-                pBuffer = this.pRecord;
+                rddFuncs.MemCopy(pBuffer, this.pRecord, (Int32)uiRecordLen);
             }
             else if (pRecord[0] == 'D' || pRecord[0] == 'E')
             {
@@ -1585,13 +1587,17 @@ namespace SylaTra.DbfData
                     break;
 
                 case 3:     // Date
+                    // 3- and 4-byte dates hold the Julian day PutValue stores; a blank (zero) day
+                    // returns DateTime.MinValue, the same as a blank text date.
                     if (pField.Len == 3)
                     {
-                        rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 3);
+                        Int32 lDate = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 3);
+                        pItem = (lDate != 0) ? rddFuncs.ToDateTime(lDate, 0) : DateTime.MinValue;
                     }
                     else if (pField.Len == 4)
                     {
-                        rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4);
+                        Int32 lDate = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4);
+                        pItem = (lDate != 0) ? rddFuncs.ToDateTime(lDate, 0) : DateTime.MinValue;
                     }
                     else if (pField.Len == 8)
                     {
@@ -1619,7 +1625,8 @@ namespace SylaTra.DbfData
                     break;
 
                 case 21:    // 4 byte time
-                    rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4);
+                    // Milliseconds since midnight, returned as that time of day on DateTime.MinValue.
+                    pItem = DateTime.MinValue.AddMilliseconds(rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 4));
                     break;
 
                 case 8:     // Time
@@ -1652,7 +1659,7 @@ namespace SylaTra.DbfData
                         switch (pField.Len)
                         {
                             case 1:
-                                ulValue = pRecord[pFieldOffset[(Int32)uiIndex]];
+                                ulValue = (SByte)pRecord[pFieldOffset[(Int32)uiIndex]];
                                 break;
 
                             case 2:
@@ -1685,15 +1692,15 @@ namespace SylaTra.DbfData
                         switch (pField.Len)
                         {
                             case 1:
-                                pItem = (Int32)pRecord[pFieldOffset[(Int32)uiIndex]];
+                                pItem = (Int32)(SByte)pRecord[pFieldOffset[(Int32)uiIndex]];
                                 break;
 
                             case 2:
-                                pItem = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 2);
+                                pItem = (Int32)(Int16)rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 2);
                                 break;
 
                             case 3:
-                                pItem = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], 3);
+                                pItem = rddFuncs.GetLEInt24(pRecord, (Int32)pFieldOffset[(Int32)uiIndex]);
                                 break;
 
                             case 4:
@@ -1774,10 +1781,10 @@ namespace SylaTra.DbfData
 
             // If the field has the NULL flag set, overrite the pItem with a null value.
             uiIndex = this.uNullFlagField;
-            // pField.bNullPos is ANDed with the first byte of the hidden null-flag field, and a
-            // non-zero result turns the value into null. A null-flag field index of 0 or a
-            // bNullPos of 0 skips the check.
-            if (uiIndex != 0 && pField.bNullPos != 0 && (pRecord[pFieldOffset[(Int32)uiIndex]] & pField.bNullPos) != 0)
+            // A nullable field's bNullPos is its bit number in the hidden null-flag field, low bit
+            // of the first byte first; a set bit turns the value into null. A null-flag field
+            // index of 0 skips the check.
+            if (uiIndex != 0 && (pField.Flags & DbfFieldFlags.Nullable) != 0 && (pRecord[pFieldOffset[(Int32)uiIndex] + (pField.bNullPos >> 3)] & (1 << (pField.bNullPos & 7))) != 0)
             {
                 pItem = null;
             }
@@ -2032,7 +2039,7 @@ namespace SylaTra.DbfData
                 }
                 else if (pField.uiType == 6)        // Integer
                 {
-                    Int32 lValue;
+                    Int64 lValue;
                     Double dValue;
                     Int32 iLimitSize;
                     // iLimitSize is the smallest byte width that holds the value, or 99 when a
@@ -2041,7 +2048,7 @@ namespace SylaTra.DbfData
                     if (pField.Dec != 0)
                     {
                         dValue = rddFuncs.NumDecConv(Convert.ToDouble(pItem), -(Int32)pField.Dec);
-                        lValue = (Int32)dValue;
+                        lValue = (Int64)dValue;
                         if (!rddFuncs.DoubleLimitInt64(dValue))
                         {
                             iLimitSize = 99;
@@ -2055,7 +2062,7 @@ namespace SylaTra.DbfData
                     else if (pItem is Double)
                     {
                         dValue = Convert.ToDouble(pItem);
-                        lValue = (Int32)dValue;
+                        lValue = (Int64)dValue;
                         if (!rddFuncs.DoubleLimitInt64(dValue))
                         {
                             iLimitSize = 99;
@@ -2068,7 +2075,7 @@ namespace SylaTra.DbfData
                     }
                     else
                     {
-                        lValue = Convert.ToInt32(pItem);
+                        lValue = Convert.ToInt64(pItem);
                         dValue = lValue;
                         iLimitSize = rddFuncs.LimitInt8(lValue) ? 1 : rddFuncs.LimitInt16(lValue) ? 2
                             : rddFuncs.LimitInt24(lValue) ? 3 : rddFuncs.LimitInt32(lValue) ? 4 : 8;
@@ -2088,7 +2095,7 @@ namespace SylaTra.DbfData
                             break;
 
                         case 3:
-                            rddFuncs.PutLEUInt24(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], lValue);
+                            rddFuncs.PutLEUInt24(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], (Int32)lValue);
                             break;
 
                         case 4:
@@ -2588,7 +2595,7 @@ namespace SylaTra.DbfData
                     case 7:       // Double data type.
                     case 14:
                         pFieldHeader.Type = 'B';
-                        pFieldHeader.Len = 8;
+                        pField.Len = 8;
                         pFieldHeader.Len = pField.Len;
                         pFieldHeader.Dec = pField.Dec;
                         uiRecordLen += pField.Len;
@@ -2704,20 +2711,19 @@ namespace SylaTra.DbfData
                     return false;
                 }
 
+                // AddField has already set the field's offset and added its width to uiRecordLen.
                 DBFFIELD pFieldHeader = new DBFFIELD();
                 pFieldHeaders.Add(pFieldHeader);
                 pFieldHeader.Name = pField.Name;
-                pFieldOffset[FieldCount - 1] = uiRecordLen;
 
                 if (TableType == DBFTableType.VisualFox)
                 {
-                    rddFuncs.PutLEUint16(pFieldHeader.Reserved1, (Int16)uiRecordLen);
+                    rddFuncs.PutLEUint16(pFieldHeader.Reserved1, (Int16)pFieldOffset[FieldCount - 1]);
                 }
                 pFieldHeader.FieldFlags = pField.Flags;
                 pFieldHeader.Type = '0';
                 pFieldHeader.Len = pField.Len & 0xff;
                 pFieldHeader.Dec = pField.Len >> 8;
-                uiRecordLen += pField.Len;
             }
 
             // The table stays exclusive and writable while its structure is written.
@@ -3513,6 +3519,12 @@ namespace SylaTra.DbfData
                     fAutoInc = true;
                     pField.Step = pFieldHeader.Step;
                 }
+            }
+            if (!rc)
+            {
+                Close();
+                lpdbOpenInfo = null;
+                return rc;
             }
             ulValue = null;
             if (RddInfo(RddNode, 41, pOpenInfo.ulConnection, ref ulValue))
