@@ -228,8 +228,8 @@ namespace SylaTra.DbfData
 					byte[] data = memoHandler.ReadBytes(offset, 8);
 					gcBlock = new FPTBLOCK();
 
-					gcBlock.type = (uint)rddFuncs.ToInt(data, 0, 4);
-					gcBlock.size = (uint)rddFuncs.ToInt(data, 4, 4);
+					gcBlock.type = rddFuncs.GetBEUInt32(data, 0);
+					gcBlock.size = rddFuncs.GetBEUInt32(data, 4);
 					ulByteSize = gcBlock.size + 8;
 				}
 				else
@@ -1185,13 +1185,13 @@ namespace SylaTra.DbfData
 					if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
 						pItem = byteBuffer;
 					else
-						pItem = this.Encoder.GetString(byteBuffer);
+						pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 				}
 				else if (bMemoType == 3)
 				{
 					if (ulType == 1)
 					{
-						pItem = this.Encoder.GetString(byteBuffer);
+						pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 					}
 					else
 					{
@@ -1218,7 +1218,7 @@ namespace SylaTra.DbfData
 									if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
 										pItem = byteBuffer;
 									else
-										pItem = this.Encoder.GetString(byteBuffer);
+										pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 								}
 								else
 								{
@@ -1294,7 +1294,7 @@ namespace SylaTra.DbfData
 							if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
 								pItem = byteBuffer;
 							else
-								pItem = this.Encoder.GetString(byteBuffer);
+								pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 							break;
 						case 0:
 							pItem = byteBuffer;
