@@ -1828,7 +1828,7 @@ namespace SylaTra.DbfData
 				fld.uiType != 20)
 				return (base.PutValue((uint)uiIndex, pItem));
 			int offset = (int)pFieldOffset[uiIndex - 1];
-			bool fWrite = false;
+			bool fWrite = true;
 			uint u = 0;
 
 			Deleted(); // Always !
@@ -1925,10 +1925,9 @@ namespace SylaTra.DbfData
 						uiType = 0;
 					else if (rddFuncs.ObjectIsNumber(pItem))
 					{
-						int iType = System.Convert.ToInt32(pItem);
-						if (!(pItem is double) && rddFuncs.LimitInt32(iType))
+						if (!(pItem is double) && rddFuncs.DoubleLimitInt32(System.Convert.ToDouble(pItem)))
 						{
-							rddFuncs.PutLEUInt32(pRecord, offset, iType);
+							rddFuncs.PutLEUInt32(pRecord, offset, System.Convert.ToInt32(pItem));
 							uiType = 64002;
 						}
 						else
