@@ -1195,7 +1195,7 @@ namespace SylaTra.DbfData
 					}
 					else
 					{
-						if (ulLen > 0 || byteBuffer[0] != (byte)ulType)
+						if (ulLen == 0 || byteBuffer[0] != (byte)ulType)
 						{
 							fResult = false;
 							pItem = null;
@@ -1544,7 +1544,7 @@ namespace SylaTra.DbfData
 				res = GetMemoData(uiIndex - 1, ref ulBlock, ref ulSize, ref ulOldType);
 			else
 			{
-				if (pulBlock == 0 || !this.HasDirectAccess())
+				if (!this.HasDirectAccess())
 					throw new DbfException(DbfErrorMessage.MethodUnsupported);
 				else
 				{
@@ -2337,6 +2337,8 @@ namespace SylaTra.DbfData
 						if (iError == 0)
 							fResult = this.SetMemoData(us, ulBlock,
 								ulLen, ulType);
+						else
+							fResult = false;
 					}
 				}
 				else
@@ -2389,6 +2391,8 @@ namespace SylaTra.DbfData
 								iError = CopyToFile(memoHandler, iTempOffset, pMemoTmpFile, (int)lSize, (int)ulNewItem);
 								if (iError == 0)
 									rddFuncs.PutLEUInt32(pRecord, (int)(iOffset + fld.Len - 6), (int)ulBlock);
+								else
+									fResult = false;
 							}
 						}
 					}
@@ -2447,33 +2451,40 @@ namespace SylaTra.DbfData
 					memoHandler = pMemoTmpFile;
 					fResult = CreateMemFile(null);
 					memoHandler = hSaveHandler;
-					if (fResult)
+					try
 					{
-						fPackMemo = true;
-						fResult = base.Pack();
-						fPackMemo = false;
 						if (fResult)
 						{
-							int lSize = (int)pMemoTmpFile.Length;
-							byte[] bBuffer;
-							uint ulTmp = (uint)((lSize + uiNewBlockSize - 1) / uiNewBlockSize);
-							bBuffer = new byte[4];
-							if (bMemoType == 3 || bMemoType == 1)
-								rddFuncs.PutLEUInt32(bBuffer, (int)ulTmp);
-							else
-								rddFuncs.PutBEUInt32(bBuffer, 0, ulTmp);
-							pMemoTmpFile.FileWriteAt(bBuffer, bBuffer.Length, 0);
-							iError = CopyToFile(pMemoTmpFile, 0,
-								memoHandler, 0, lSize);
-							memoHandler.SetLength((uint)lSize);
-							uiMemoBlockSize = uiNewBlockSize;
-							if (iError != 0)
-								throw new DbfException(DbfErrorMessage.ErrorRead + " " +
-									(iError == 1 ? this.MemoFileName : tempMemofile));
+							fPackMemo = true;
+							fResult = base.Pack();
+							fPackMemo = false;
+							if (fResult)
+							{
+								int lSize = (int)pMemoTmpFile.Length;
+								byte[] bBuffer;
+								uint ulTmp = (uint)((lSize + uiNewBlockSize - 1) / uiNewBlockSize);
+								bBuffer = new byte[4];
+								if (bMemoType == 3 || bMemoType == 1)
+									rddFuncs.PutLEUInt32(bBuffer, (int)ulTmp);
+								else
+									rddFuncs.PutBEUInt32(bBuffer, 0, ulTmp);
+								pMemoTmpFile.FileWriteAt(bBuffer, bBuffer.Length, 0);
+								iError = CopyToFile(pMemoTmpFile, 0,
+									memoHandler, 0, lSize);
+								memoHandler.SetLength((uint)lSize);
+								uiMemoBlockSize = uiNewBlockSize;
+								if (iError != 0)
+									throw new DbfException(DbfErrorMessage.ErrorRead + " " +
+										(iError == 1 ? this.MemoFileName : tempMemofile));
+							}
 						}
 					}
-					pMemoTmpFile.Close();
-					pMemoTmpFile = null;
+					finally
+					{
+						fPackMemo = false;
+						pMemoTmpFile.Close();
+						pMemoTmpFile = null;
+					}
 					return (fResult);
 				}
 			}
