@@ -355,11 +355,13 @@ namespace SylaTra.DbfData
 
         internal override bool OpenMemFile(DBOPENINFO pOpenInfo)
         {
-            // The memo file always shares the table's directory and base name with a .dbt
-            // extension, whatever extension was set.
+            // The memo file always shares the table's directory and base name, with the memo
+            // extension from Info, as CreateMemFile gives it.
+            object pItem = null;
+            Info((uint)DBI.MEMOEXT, ref pItem);
             string szFileName =
                 Path.Combine(Path.GetDirectoryName(pOpenInfo.abName),
-                Path.GetFileNameWithoutExtension(pOpenInfo.abName) + ".dbt");
+                Path.GetFileNameWithoutExtension(pOpenInfo.abName) + (string)pItem);
 
             if (memoHandler != null)
             {
