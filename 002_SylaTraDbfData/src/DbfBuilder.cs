@@ -595,6 +595,9 @@ namespace SylaTra.DbfData
             {
                 RecreateRecordser();
             }
+            // The lists start again from the table as it now is, so a later apply compares with it.
+            InitLists();
+            FillLists();
             return _Recordset;
         }
 
@@ -656,7 +659,7 @@ namespace SylaTra.DbfData
         /// </summary>
         private void DeleteTempFilesAllExtension(string fullPath)
         {
-            string path = System.IO.Path.GetDirectoryName(fullPath);
+            string path = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(fullPath));
             string nameTmp = System.IO.Path.GetFileNameWithoutExtension(fullPath);
 
             string[] info = System.IO.Directory.GetFiles(path, nameTmp + ".*", SearchOption.TopDirectoryOnly);
@@ -688,6 +691,8 @@ namespace SylaTra.DbfData
             Dictionary<string, string> bags = _DbfType == DbfRecordsetType.DbfFptCdx ? null : ((NtxRecordset)_Recordset).table.BagNames();
             List<string> ntxNames = new List<string>();
             List<string> ntxNamesTmp = new List<string>();
+            IDbfRecordset tmpRecordset = null;
+            string newFileName = null;
             // The original open flags are captured above before closing, because both the success
             // path and the catch block reopen with them.
             _Recordset.Close();
@@ -701,7 +706,7 @@ namespace SylaTra.DbfData
                 {
                     (_Recordset as NtxRecordset).Open(fileName, false, true, true);
                 }
-                string newFileName = DbfUtils.GetTempFileName("dbf");
+                newFileName = DbfUtils.GetTempFileName("dbf");
 
                 // Chaeke structue for correct
                 List<DbfCheckInfo> message;
@@ -713,7 +718,7 @@ namespace SylaTra.DbfData
                     throw new DbfException(DbfErrorMessage.BadStructOrIndexes);
                 }
 
-                IDbfRecordset tmpRecordset = CreateRecordset(newFileName);
+                tmpRecordset = CreateRecordset(newFileName);
                 CopyDbfToDbf(tmpRecordset, _Recordset);
                 // Indexes are created after the copy, so they are built once over the full data.
                 if (bags == null)
@@ -765,7 +770,14 @@ namespace SylaTra.DbfData
             catch (Exception err)
             {
                 // On failure the source is reopened with its original settings, so the caller
-                // keeps a usable recordset, and the exception is rethrown.
+                // keeps a usable recordset, and the exception is rethrown. A temp table still open
+                // is closed and its files deleted.
+                if (tmpRecordset != null)
+                {
+                    tmpRecordset.Close();
+                    DeleteTempFilesAllExtension(newFileName);
+                    ntxNamesTmp.ForEach(File.Delete);
+                }
                 _Recordset.Close();
                 if (_DbfType == DbfRecordsetType.DbfFptCdx)
                 {

@@ -149,6 +149,24 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void ABuilderAppliedTwiceKeepsTheValues()
+        {
+            var builder = new DbfBuilder(Path.Combine(dir, "b.dbf"));
+            PeopleStruct().ForEach(f => builder.AppendField(f));
+            using (IDbfRecordset rs = builder.ApplyChanged())
+            {
+                rs.AddNew();
+                rs.Values = new object[] { "ANNA", 10, new DateTime(2000, 1, 1) };
+                rs.Update();
+                builder.AppendField("EXTRA", DbfFieldType.Numeric, 5);
+                Assert.Same(rs, builder.ApplyChanged());
+                rs.MoveFirst();
+                Assert.Equal("ANNA", Name(rs));
+                Assert.Equal(10, Convert.ToDouble(rs["AGE"]));
+            }
+        }
+
+        [Fact]
         public void TextIsMeasuredInBytes()
         {
             string file = Path.Combine(dir, "u.dbf");
