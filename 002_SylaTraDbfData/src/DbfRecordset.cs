@@ -919,10 +919,16 @@ namespace SylaTra.DbfData
             try
             {
                 DbfFptCdxTable table = new DbfFptCdxTable();
-                table.Open(fileName, false, false);
-                table.OrderListAdd("");
-                table.Reindex();
-                table.Close();
+                try
+                {
+                    table.Open(fileName, false, false);
+                    table.OrderListAdd("");
+                    table.Reindex();
+                }
+                finally
+                {
+                    table.Close();
+                }
             }
             finally
             {
@@ -1127,10 +1133,16 @@ namespace SylaTra.DbfData
             try
             {
                 DbfFptCdxTable table = new DbfFptCdxTable();
-                table.Open(fileName, false, false);
-                table.OrderListAdd("");
-                table.Pack();
-                table.Close();
+                try
+                {
+                    table.Open(fileName, false, false);
+                    table.OrderListAdd("");
+                    table.Pack();
+                }
+                finally
+                {
+                    table.Close();
+                }
             }
             finally
             {
@@ -1168,10 +1180,16 @@ namespace SylaTra.DbfData
             try
             {
                 DbfFptCdxTable table = new DbfFptCdxTable();
-                table.Open(fileName, false, false);
-                table.OrderListAdd("");
-                table.Zap();
-                table.Close();
+                try
+                {
+                    table.Open(fileName, false, false);
+                    table.OrderListAdd("");
+                    table.Zap();
+                }
+                finally
+                {
+                    table.Close();
+                }
             }
             finally
             {

@@ -550,9 +550,15 @@ namespace SylaTra.DbfData
             try
             {
                 NtxDbfTable newTable = new NtxDbfTable();
-                newTable.Open(file, false, false);
-                newTable.Reindex();
-                newTable.Close();
+                try
+                {
+                    newTable.Open(file, false, false);
+                    newTable.Reindex();
+                }
+                finally
+                {
+                    newTable.Close();
+                }
             }
             finally
             {
@@ -687,9 +693,15 @@ namespace SylaTra.DbfData
             try
             {
                 NtxDbfTable newTable = new NtxDbfTable();
-                newTable.Open(file, false, false);
-                newTable.Pack();
-                newTable.Close();
+                try
+                {
+                    newTable.Open(file, false, false);
+                    newTable.Pack();
+                }
+                finally
+                {
+                    newTable.Close();
+                }
             }
             finally
             {
@@ -715,9 +727,15 @@ namespace SylaTra.DbfData
             try
             {
                 NtxDbfTable newTable = new NtxDbfTable();
-                newTable.Open(file, false, false);
-                newTable.Zap();
-                newTable.Close();
+                try
+                {
+                    newTable.Open(file, false, false);
+                    newTable.Zap();
+                }
+                finally
+                {
+                    newTable.Close();
+                }
             }
             finally
             {
