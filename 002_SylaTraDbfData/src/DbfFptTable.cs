@@ -228,8 +228,8 @@ namespace SylaTra.DbfData
 					byte[] data = memoHandler.ReadBytes(offset, 8);
 					gcBlock = new FPTBLOCK();
 
-					gcBlock.type = (uint)rddFuncs.ToInt(data, 0, 4);
-					gcBlock.size = (uint)rddFuncs.ToInt(data, 4, 4);
+					gcBlock.type = rddFuncs.GetBEUInt32(data, 0);
+					gcBlock.size = rddFuncs.GetBEUInt32(data, 4);
 					ulByteSize = gcBlock.size + 8;
 				}
 				else
@@ -1185,17 +1185,17 @@ namespace SylaTra.DbfData
 					if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
 						pItem = byteBuffer;
 					else
-						pItem = this.Encoder.GetString(byteBuffer);
+						pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 				}
 				else if (bMemoType == 3)
 				{
 					if (ulType == 1)
 					{
-						pItem = this.Encoder.GetString(byteBuffer);
+						pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 					}
 					else
 					{
-						if (ulLen > 0 || byteBuffer[0] != (byte)ulType)
+						if (ulLen == 0 || byteBuffer[0] != (byte)ulType)
 						{
 							fResult = false;
 							pItem = null;
@@ -1218,7 +1218,7 @@ namespace SylaTra.DbfData
 									if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
 										pItem = byteBuffer;
 									else
-										pItem = this.Encoder.GetString(byteBuffer);
+										pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 								}
 								else
 								{
@@ -1294,7 +1294,7 @@ namespace SylaTra.DbfData
 							if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
 								pItem = byteBuffer;
 							else
-								pItem = this.Encoder.GetString(byteBuffer);
+								pItem = this.Encoder.GetString(byteBuffer, 0, (int)ulLen);
 							break;
 						case 0:
 							pItem = byteBuffer;
@@ -1544,7 +1544,7 @@ namespace SylaTra.DbfData
 				res = GetMemoData(uiIndex - 1, ref ulBlock, ref ulSize, ref ulOldType);
 			else
 			{
-				if (pulBlock == 0 || !this.HasDirectAccess())
+				if (!this.HasDirectAccess())
 					throw new DbfException(DbfErrorMessage.MethodUnsupported);
 				else
 				{
@@ -1828,7 +1828,7 @@ namespace SylaTra.DbfData
 				fld.uiType != 20)
 				return (base.PutValue((uint)uiIndex, pItem));
 			int offset = (int)pFieldOffset[uiIndex - 1];
-			bool fWrite = false;
+			bool fWrite = true;
 			uint u = 0;
 
 			Deleted(); // Always !
@@ -1925,10 +1925,9 @@ namespace SylaTra.DbfData
 						uiType = 0;
 					else if (rddFuncs.ObjectIsNumber(pItem))
 					{
-						int iType = System.Convert.ToInt32(pItem);
-						if (!(pItem is double) && rddFuncs.LimitInt32(iType))
+						if (!(pItem is double) && rddFuncs.DoubleLimitInt32(System.Convert.ToDouble(pItem)))
 						{
-							rddFuncs.PutLEUInt32(pRecord, offset, iType);
+							rddFuncs.PutLEUInt32(pRecord, offset, System.Convert.ToInt32(pItem));
 							uiType = 64002;
 						}
 						else
@@ -2338,6 +2337,8 @@ namespace SylaTra.DbfData
 						if (iError == 0)
 							fResult = this.SetMemoData(us, ulBlock,
 								ulLen, ulType);
+						else
+							fResult = false;
 					}
 				}
 				else
@@ -2390,6 +2391,8 @@ namespace SylaTra.DbfData
 								iError = CopyToFile(memoHandler, iTempOffset, pMemoTmpFile, (int)lSize, (int)ulNewItem);
 								if (iError == 0)
 									rddFuncs.PutLEUInt32(pRecord, (int)(iOffset + fld.Len - 6), (int)ulBlock);
+								else
+									fResult = false;
 							}
 						}
 					}
@@ -2448,33 +2451,40 @@ namespace SylaTra.DbfData
 					memoHandler = pMemoTmpFile;
 					fResult = CreateMemFile(null);
 					memoHandler = hSaveHandler;
-					if (fResult)
+					try
 					{
-						fPackMemo = true;
-						fResult = base.Pack();
-						fPackMemo = false;
 						if (fResult)
 						{
-							int lSize = (int)pMemoTmpFile.Length;
-							byte[] bBuffer;
-							uint ulTmp = (uint)((lSize + uiNewBlockSize - 1) / uiNewBlockSize);
-							bBuffer = new byte[4];
-							if (bMemoType == 3 || bMemoType == 1)
-								rddFuncs.PutLEUInt32(bBuffer, (int)ulTmp);
-							else
-								rddFuncs.PutBEUInt32(bBuffer, 0, ulTmp);
-							pMemoTmpFile.FileWriteAt(bBuffer, bBuffer.Length, 0);
-							iError = CopyToFile(pMemoTmpFile, 0,
-								memoHandler, 0, lSize);
-							memoHandler.SetLength((uint)lSize);
-							uiMemoBlockSize = uiNewBlockSize;
-							if (iError != 0)
-								throw new DbfException(DbfErrorMessage.ErrorRead + " " +
-									(iError == 1 ? this.MemoFileName : tempMemofile));
+							fPackMemo = true;
+							fResult = base.Pack();
+							fPackMemo = false;
+							if (fResult)
+							{
+								int lSize = (int)pMemoTmpFile.Length;
+								byte[] bBuffer;
+								uint ulTmp = (uint)((lSize + uiNewBlockSize - 1) / uiNewBlockSize);
+								bBuffer = new byte[4];
+								if (bMemoType == 3 || bMemoType == 1)
+									rddFuncs.PutLEUInt32(bBuffer, (int)ulTmp);
+								else
+									rddFuncs.PutBEUInt32(bBuffer, 0, ulTmp);
+								pMemoTmpFile.FileWriteAt(bBuffer, bBuffer.Length, 0);
+								iError = CopyToFile(pMemoTmpFile, 0,
+									memoHandler, 0, lSize);
+								memoHandler.SetLength((uint)lSize);
+								uiMemoBlockSize = uiNewBlockSize;
+								if (iError != 0)
+									throw new DbfException(DbfErrorMessage.ErrorRead + " " +
+										(iError == 1 ? this.MemoFileName : tempMemofile));
+							}
 						}
 					}
-					pMemoTmpFile.Close();
-					pMemoTmpFile = null;
+					finally
+					{
+						fPackMemo = false;
+						pMemoTmpFile.Close();
+						pMemoTmpFile = null;
+					}
 					return (fResult);
 				}
 			}
