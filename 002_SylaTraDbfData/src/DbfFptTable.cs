@@ -485,8 +485,7 @@ namespace SylaTra.DbfData
 			offset += 2;
 
 			memoHandler.Seek(0, SeekOrigin.Begin);
-			memoHandler.WriteBytes(headerArray, (int)ulSize);
-			return true;
+			return memoHandler.WriteBytes(headerArray, (int)ulSize);
 		}
 
 		internal bool ReadGCdata(MEMOGCTABLE pGCtable)
