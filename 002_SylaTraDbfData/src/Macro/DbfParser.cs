@@ -112,9 +112,8 @@ namespace SylaTra.DbfData.Macro
 				this.Statment = new DbfStatment();
 				this.Statment.Words = words;
 				// Errors are recorded against a word, so when the scanner did not mark one the
-				// first word is blamed. An empty word list makes this index throw out of the catch
-				// block.
-				if(sc.errorWord==null)sc.errorWord = words[0];
+				// first word is blamed; with an empty word list the error has no word.
+				if(sc.errorWord==null && words.Count>0)sc.errorWord = words[0];
 				module.Errors.Add(e.Message,sc.errorWord);
 			}
 			return result;
