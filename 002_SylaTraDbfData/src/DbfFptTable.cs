@@ -2289,7 +2289,7 @@ namespace SylaTra.DbfData
 		{
 			bool fResult = true;
 			int iError = 0;
-			for (ushort us = 0; us < FieldCount; us++)
+			for (ushort us = 0; fResult && us < FieldCount; us++)
 			{
 				DbfFieldInfo fld = Fields[(int)us];
 				if (fld.uiType == 16 || fld.uiType == 18 ||

@@ -67,6 +67,23 @@ namespace SylaTra.Tests
                     Assert.True(new FileInfo(fpt).Length < before);
                     File.Delete(file);
                 }
+            // A memo block whose size runs past the end of the file fails the pack, though the
+            // record's next memo field copies well.
+            string two = Path.Combine(dir, "two.dbf");
+            using (var rs = DbfRecordset.Create(two, new List<DbfFieldInfo> {
+                new DbfFieldInfo("NOTE", DbfFieldType.Memo, 4), new DbfFieldInfo("NOTE2", DbfFieldType.Memo, 4) }))
+            {
+                rs.AddNew();
+                rs.Values = new object[] { "first", "second" };
+                rs.Update();
+            }
+            using (var f = File.OpenWrite(Path.ChangeExtension(two, ".fpt")))
+            {
+                f.Position = 512 + 4;
+                f.Write(new byte[] { 0, 1, 0, 0 }, 0, 4);
+            }
+            using (var rs = new DbfRecordset(two, false, false))
+                Assert.Throws<DbfException>(() => rs.Pack());
         }
 
         [Fact]
