@@ -460,7 +460,7 @@ namespace SylaTra
                 cmbPages.Enabled = false;
                 // Locks the combo on the name of the zero code-page value, which GetCodePage then
                 // parses.
-                cmbPages.Text = ((DbfCodePage)0x00).ToString();
+                cmbPages.Text = DbfCodePage.None.ToString();
             }
         }
 
@@ -521,7 +521,7 @@ namespace SylaTra
 
         private DbfCodePage GetCodePage()
         {
-            DbfCodePage codePage = (DbfCodePage)0x00;
+            DbfCodePage codePage = DbfCodePage.None;
             string strPage = cmbPages.Text;
             // Enum.Parse throws ArgumentException if the combo text is empty or not a member name.
             codePage = (DbfCodePage)Enum.Parse(typeof(DbfCodePage), strPage);
