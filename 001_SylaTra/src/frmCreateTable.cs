@@ -191,7 +191,7 @@ namespace SylaTra
                     e.Value = _Fields[e.RowIndex].Dec;
                     break;
                 case 4://Flags
-                    e.Value = ((object)_Fields[e.RowIndex].Flags).ToString();
+                    e.Value = _Fields[e.RowIndex].Flags.ToString();
                     break;
             }
         }
