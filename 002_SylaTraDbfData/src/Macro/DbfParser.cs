@@ -24,20 +24,20 @@ namespace SylaTra.DbfData.Macro
         /// </summary>
         public static DbfParser GetDbfParser()
         {
-			DbfParser ask = null;
+			DbfParser parser = null;
 			lock(DbfParserPool)
 			{
 				if(DbfParserPool.Count == 0)
 				{
-					ask = new DbfParser();
+					parser = new DbfParser();
 				}
 				else
 				{
-					ask = DbfParserPool[DbfParserPool.Count-1];
+					parser = DbfParserPool[DbfParserPool.Count-1];
 					DbfParserPool.RemoveAt(DbfParserPool.Count-1);
 				}
 			}
-			return ask;
+			return parser;
         }
 
         /// <summary>
