@@ -129,8 +129,8 @@ namespace SylaTra.DbfData.Macro
 		{
 			// Token 1 is the error token and token 2 is end of input. These values must match the
 			// scanner's token numbering.
-			this.errToken = 1;
-			this.eofToken = 2;
+			this.errToken = (int)Tokens.error;
+			this.eofToken = (int)Tokens.EOF;
 			states = new State[77];
 			AddState(0,new State(new int[]{15,41,25,44,24,46,48,48,4,50,32,52,41,54,13,59,35,68,34,69,33,70,42,71,38,72,39,73,5,74,1,76},new int[]{-9,1,-8,3,-5,4,-1,56,-2,57,-3,58,-4,67}));
 			AddState(1,new State(new int[]{2,2}));
