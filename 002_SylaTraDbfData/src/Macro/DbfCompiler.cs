@@ -69,11 +69,11 @@ namespace SylaTra.DbfData.Macro
             DbfModule fModule = new DbfModule();
             fModule.Statments = new System.Collections.Generic.List<DbfCommandStatment>();
 
-            int Step = 1;
-            int Len = 0;
+            int Line = 1;
+            int Offset = 0;
 
             int L = text.Length;
-            int Indent = 0;
+            int LineOffset = 0;
 
             DbfWordType WordType = DbfWordType.Unknown;
             DbfWordType LastWordType = DbfWordType.Unknown;
@@ -84,7 +84,7 @@ namespace SylaTra.DbfData.Macro
             while (ErrorCounter < maxErrors && WordType != DbfWordType.Eof)
             {
                 System.Collections.Generic.List<DbfWord> Words = new System.Collections.Generic.List<DbfWord>();
-                WordType = KeyWords._GetOneStatment(ref text, ref LastWordType, ref Words, ref Step, ref Len, ref Indent);
+                WordType = KeyWords._GetOneStatment(ref text, ref LastWordType, ref Words, ref Line, ref Offset, ref LineOffset);
 
 
                 switch (WordType)
@@ -97,7 +97,7 @@ namespace SylaTra.DbfData.Macro
                             int lastPos = 0;
                             // After a lexical error the rest of the line is skipped so parsing
                             // picks up on the next one.
-                            KeyWords.SkipLine(ref text, ref Len, ref lastPos, L, ref needParse);
+                            KeyWords.SkipLine(ref text, ref Offset, ref lastPos, L, ref needParse);
 
                             DbfStatment st = new DbfStatment();
                             st.Module = fModule;
