@@ -313,8 +313,7 @@ namespace SylaTra.DbfData.Macro
         /// </summary>
         public static string VERSION(int i)
         {
-            int func = i;
-            if (func == 1)
+            if (i == 1)
             {
                 return "SylaTra.DbfData for Windows Dec 1 2012";
             }
