@@ -13,8 +13,6 @@ namespace SylaTra.DbfData.Macro {
             // and the operator character is left at i for the next call.
             if (word != null)
             {
-                // ch is never used.
-                char ch = word[0];
                 return parse_ident(word, ref token, ref tktype);
             }
             tktype = set_tktype;
