@@ -93,11 +93,11 @@ namespace SylaTra.DbfData.Macro
                     case DbfWordType.ErrorFeedWithoutNewLine:
                     case DbfWordType.ErrorUnbalancedLiteral:
                         {
-                            bool needParse = false;
+                            bool beginOfStatment = false;
                             int lastPos = 0;
                             // After a lexical error the rest of the line is skipped so parsing
                             // picks up on the next one.
-                            KeyWords.SkipLine(ref text, ref Offset, ref lastPos, L, ref needParse);
+                            KeyWords.SkipLine(ref text, ref Offset, ref lastPos, L, ref beginOfStatment);
 
                             DbfStatment st = new DbfStatment();
                             st.Module = fModule;
