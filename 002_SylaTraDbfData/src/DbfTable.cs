@@ -447,9 +447,9 @@ namespace SylaTra.DbfData
                             else if (fieldSize == 2)
                                 rddFuncs.PutLEUint16(pRecord, recordPos, (Int16)tempValue);
                             else if (fieldSize == 3)
-                                rddFuncs.PutLEUInt24(pRecord, recordPos, (Int32)tempValue);
+                                rddFuncs.PutLEUInt24(pRecord, recordPos, tempValue);
                             else if (fieldSize == 4)
-                                rddFuncs.PutLEUInt32(pRecord, recordPos, (Int32)tempValue);
+                                rddFuncs.PutLEUInt32(pRecord, recordPos, tempValue);
                             else if (fieldSize == 8)
                                 rddFuncs.PutLEUInt64(pRecord, recordPos, tempValue);
                         }
@@ -1322,7 +1322,7 @@ namespace SylaTra.DbfData
             // record length, which then grows by its width. Open resets uiRecordLen to 1 first, so
             // the first field lands right after the flag byte.
             pFieldOffset[FieldCount] = uiRecordLen;
-            uiRecordLen += (UInt32)pFieldInfo.Len;
+            uiRecordLen += pFieldInfo.Len;
             return base.AddField(pFieldInfo);
         }
 
@@ -1638,7 +1638,7 @@ namespace SylaTra.DbfData
                     Int32 iTime = rddFuncs.ToInt(pRecord, (Int32)pFieldOffset[(Int32)uiIndex] + 4, 4);
                     if (iValue != 0)
                     {
-                        pItem = rddFuncs.ToDateTime((Int32)iValue, iTime);
+                        pItem = rddFuncs.ToDateTime(iValue, iTime);
                     }
                     else
                     {
@@ -2121,7 +2121,7 @@ namespace SylaTra.DbfData
                     Int32 iValue = Convert.ToInt32(pItem);
                     if (pItem is Double ? rddFuncs.DoubleLimitInt32(Convert.ToDouble(pItem)) : rddFuncs.LimitInt32(iValue))
                     {
-                        rddFuncs.PutLEUInt32(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], (Int32)iValue);
+                        rddFuncs.PutLEUInt32(pRecord, (Int32)pFieldOffset[(Int32)uiIndex], iValue);
                     }
                     else
                     {
@@ -4292,7 +4292,7 @@ namespace SylaTra.DbfData
         {
             // Driver-wide settings live in the DbfData cargo of the node, shared by every table on
             // that node. Most cases return the old value and store a new one passed in pItem.
-            DbfData pData = (DbfData)pRDD.lpvCargo;
+            DbfData pData = pRDD.lpvCargo;
             String szValue;
             Int32 x;
             Boolean fFlag;
