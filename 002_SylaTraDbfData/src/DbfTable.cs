@@ -509,8 +509,7 @@ namespace SylaTra.DbfData
             {
                 return 0;
             }
-            UInt32 ulRecCount = (ulLength - uiHeaderLen) / uiRecordLen;
-            return ulRecCount;
+            return (ulLength - uiHeaderLen) / uiRecordLen;
         }
 
         private Boolean ReadRecord()
@@ -3234,8 +3233,7 @@ namespace SylaTra.DbfData
             // upper-cased, becomes the alias: 'Cust.dbf' gives 'CUST'.
             if (String.IsNullOrEmpty(pOpenInfo.atomAlias) && !String.IsNullOrEmpty(szAlias))
             {
-                String szAliasFinal = szAlias.Trim().ToUpper();
-                pOpenInfo.atomAlias = szAliasFinal;
+                pOpenInfo.atomAlias = szAlias.Trim().ToUpper();
             }
 
             ulValue = null;
@@ -3364,9 +3362,8 @@ namespace SylaTra.DbfData
                     case '4':
                         // The type letters '2' and '4' are integers whose width is the digit
                         // itself.
-                        Int32 xI = Int32.Parse("" + pFieldHeader.Type);
                         pField.uiType = 6;      // Integer
-                        pField.Len = (UInt32)xI;
+                        pField.Len = (UInt32)Int32.Parse("" + pFieldHeader.Type);
                         break;
 
                     case 'N':
