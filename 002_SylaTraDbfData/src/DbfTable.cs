@@ -2876,8 +2876,8 @@ namespace SylaTra.DbfData
                 case 35:    // lock position
                     {
                         UInt32 ulPos = 0, ulFlSize = 0, ulRlSize = 0;
-                        Int32 iRcOp = 0;
-                        LockData(ref ulPos, ref ulFlSize, ref ulRlSize, ref iRcOp);
+                        Int32 iDir = 0;
+                        LockData(ref ulPos, ref ulFlSize, ref ulRlSize, ref iDir);
                         pItem = ulPos;
                     }
                     break;
@@ -2905,22 +2905,22 @@ namespace SylaTra.DbfData
                         // pItem 1 and 2 select the longer version strings; any other number gives
                         // "0.1".
                         Int32 x = (Int32)pItem;
-                        String szExt;
+                        String szVersion;
                         switch (x)
                         {
                             case 1:
-                                szExt = "0.1 (DBF)";
+                                szVersion = "0.1 (DBF)";
                                 break;
 
                             case 2:
-                                szExt = String.Format("0.1 (DBF:{0})", rddID);
+                                szVersion = String.Format("0.1 (DBF:{0})", rddID);
                                 break;
 
                             default:
-                                szExt = "0.1";
+                                szVersion = "0.1";
                                 break;
                         }
-                        pItem = szExt;
+                        pItem = szVersion;
                     }
                     break;
 
@@ -3788,14 +3788,14 @@ namespace SylaTra.DbfData
             // Exclusive handles need no OS locks: every action succeeds without touching the file.
             Boolean rc = true;
             UInt32 ulPos = 0, ulFlSize = 0, ulRlSize = 0;
-            Int32 iRcOp = 0;
+            Int32 iDir = 0;
             Boolean fResult;
 
             if (this.fShared)
             {
                 // The lock scheme decides the positions, and an unknown scheme makes every action
                 // fail.
-                if (!LockData(ref ulPos, ref ulFlSize, ref ulRlSize, ref iRcOp))
+                if (!LockData(ref ulPos, ref ulFlSize, ref ulRlSize, ref iDir))
                 {
                     return false;
                 }
@@ -3807,7 +3807,7 @@ namespace SylaTra.DbfData
                     case 1:          // lock file
                         if (!fFLocked)
                         {
-                            if (iRcOp < 0)
+                            if (iDir < 0)
                             {
                                 fResult = dbfHandler.Lock(ulPos - ulFlSize, ulFlSize, 0);
                             }
@@ -3829,7 +3829,7 @@ namespace SylaTra.DbfData
                     case 2:        // unlock file
                         if (fFLocked)
                         {
-                            if (iRcOp < 0)
+                            if (iDir < 0)
                             {
                                 fResult = dbfHandler.Lock(ulPos - ulFlSize, ulFlSize, 1);
                             }
@@ -3853,11 +3853,11 @@ namespace SylaTra.DbfData
                     case 3:          // lock record
                         if (!fFLocked)
                         {
-                            if (iRcOp < 0)
+                            if (iDir < 0)
                             {
                                 fResult = dbfHandler.Lock(ulPos - ulRecNo, ulRlSize, 0);
                             }
-                            else if (iRcOp == 2)
+                            else if (iDir == 2)
                             {
                                 fResult = dbfHandler.Lock(ulPos + (ulRecNo - 1) * uiRecordLen + uiHeaderLen, ulRlSize, 0);
                             }
@@ -3875,11 +3875,11 @@ namespace SylaTra.DbfData
                     case 4:        // unlock record
                         if (!fFLocked)
                         {
-                            if (iRcOp < 0)
+                            if (iDir < 0)
                             {
                                 fResult = dbfHandler.Lock(ulPos - ulRecNo, ulRlSize, 1);
                             }
-                            else if (iRcOp == 2)
+                            else if (iDir == 2)
                             {
                                 fResult = dbfHandler.Lock(ulPos + (ulRecNo - 1) * uiRecordLen + uiHeaderLen, ulRlSize, 1);
                             }
@@ -4293,7 +4293,7 @@ namespace SylaTra.DbfData
             String szValue;
             Int32 x;
             Boolean fFlag;
-            String szNew;
+            String szOldPasswd;
 
             switch (uiIndex)
             {
@@ -4399,7 +4399,7 @@ namespace SylaTra.DbfData
                     // Returns the previous password and stores a new one passed as a string, with
                     // an empty string clearing it. The call returns false when none was stored and
                     // none was passed.
-                    szNew = pData.szPasswd;
+                    szOldPasswd = pData.szPasswd;
                     Boolean rcPresent = false;
                     if (pItem is String)
                     {
@@ -4410,8 +4410,8 @@ namespace SylaTra.DbfData
                             pData.szPasswd = (String)pItem;
                         }
                     }
-                    pItem = szNew;
-                    if (szNew != null || rcPresent)
+                    pItem = szOldPasswd;
+                    if (szOldPasswd != null || rcPresent)
                     {
                         break;
                     }
