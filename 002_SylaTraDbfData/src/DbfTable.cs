@@ -2456,9 +2456,9 @@ namespace SylaTra.DbfData
             bCryptType = 0;
             ulValue = null;
             // The 16-bit header length must hold 32 bytes per field, plus the 32-byte header, plus
-            // the tail (264 bytes when TableType is 2, otherwise 2). 2046 fields give 65472 + 34 =
+            // the tail (264 bytes for Visual FoxPro, otherwise 2). 2046 fields give 65472 + 34 =
             // 65506, which fits; 2047 give 65538, which throws.
-            if (FieldCount * 32 + 32 + (TableType == 2 ? 264 : 2) > 0xffff)
+            if (FieldCount * 32 + 32 + (TableType == DBFTableType.VisualFox ? 264 : 2) > 0xffff)
             {
                 throw new DbfException(string.Format("Error data widh falure {0}", pCreateInfo.abName));
             }
@@ -2486,9 +2486,9 @@ namespace SylaTra.DbfData
 
             DataFileName = szFileName;
             // iEofPos counts the descriptors plus the tail, and uiHeaderLen later becomes 32 +
-            // iEofPos. Five fields in a table whose type is not 2 give 5 × 32 + 2 = 162, so the
+            // iEofPos. Five fields in a table that is not Visual FoxPro give 5 × 32 + 2 = 162, so the
             // header length is 194.
-            iEofPos = FieldCount * 32 + (TableType == 2 ? 264 : 2);
+            iEofPos = FieldCount * 32 + (TableType == DBFTableType.VisualFox ? 264 : 2);
             this.fHasMemo = false;
             // Offsets restart after the flag byte. bFlagCount counts the bit positions that Visual
             // FoxPro nullable and 'Q' fields need in the hidden flag field.
@@ -2603,9 +2603,9 @@ namespace SylaTra.DbfData
                     case 6:       // Integer data type.
                     case 13:      // Currency data type.
                         // Integer and currency fields are stored as 'I', except an 8-byte field
-                        // with 4 decimals when TableType is 2, which is stored as 'Y'. A width of
+                        // with 4 decimals in Visual FoxPro, which is stored as 'Y'. A width of
                         // 0, or over 4 but not 8, becomes 4.
-                        pFieldHeader.Type = (TableType == 2 && pField.Len == 8 && pField.Dec == 4) ? 'Y' : 'I';
+                        pFieldHeader.Type = (TableType == DBFTableType.VisualFox && pField.Len == 8 && pField.Dec == 4) ? 'Y' : 'I';
                         if ((pField.Len > 4 && pField.Len != 8) || pField.Len == 0)
                         {
                             pField.Len = 4;
