@@ -122,13 +122,13 @@ namespace SylaTra.DbfData
 		internal void SortGCitems(MEMOGCTABLE pGCtable)
 		{
 			uint ulTempOffset, ulTempSize;
-			bool bFinished = true;
+			bool bSwapped = true;
 			int w, last;
 			int iLoop = pGCtable.usItems - 1;
 
-			while (bFinished)
+			while (bSwapped)
 			{
-				bFinished = false;
+				bSwapped = false;
 				for (last = iLoop, w = 0; w < last; w++)
 					if (pGCtable.pGCitems[w].ulSize > pGCtable.pGCitems[w + 1].ulSize)
 					{
@@ -138,7 +138,7 @@ namespace SylaTra.DbfData
 						pGCtable.pGCitems[w + 1].ulOffset = pGCtable.pGCitems[w].ulOffset;
 						pGCtable.pGCitems[w].ulSize = ulTempSize;
 						pGCtable.pGCitems[w].ulOffset = ulTempOffset;
-						bFinished = true;
+						bSwapped = true;
 						pGCtable.bChanged |= 2;
 						iLoop = w;
 					}
