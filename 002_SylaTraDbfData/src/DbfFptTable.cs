@@ -235,7 +235,7 @@ namespace SylaTra.DbfData
 				else
 					ulByteSize += 8;
 
-			uint ulSize = (uint)((ulByteSize + uiMemoBlockSize - 1) / uiMemoBlockSize);
+			uint ulSize = (ulByteSize + uiMemoBlockSize - 1) / uiMemoBlockSize;
 
 			if (ulSize == 0)
 				return (false);
@@ -311,14 +311,14 @@ namespace SylaTra.DbfData
 			uint ulSize;
 
 			if (bMemoType == 3 || fRaw)
-				ulSize = (uint)((ulByteSize + uiMemoBlockSize - 1) / uiMemoBlockSize);
+				ulSize = (ulByteSize + uiMemoBlockSize - 1) / uiMemoBlockSize;
 			else if (bMemoType == 2)
-				ulSize = (uint)((ulByteSize + 8 +
-					uiMemoBlockSize - 1) / uiMemoBlockSize);
+				ulSize = (ulByteSize + 8 +
+					uiMemoBlockSize - 1) / uiMemoBlockSize;
 			else if (bMemoType == 1)
-				ulSize = (uint)((ulByteSize + uiMemoBlockSize) / uiMemoBlockSize);
+				ulSize = (ulByteSize + uiMemoBlockSize) / uiMemoBlockSize;
 			else
-				ulSize = (uint)((ulByteSize + uiMemoBlockSize - 1) / uiMemoBlockSize);
+				ulSize = (ulByteSize + uiMemoBlockSize - 1) / uiMemoBlockSize;
 
 			for (int w = 0; w < pGCtable.usItems; w++)
 			{
@@ -349,7 +349,7 @@ namespace SylaTra.DbfData
 
 			if (!fFound)
 			{
-				ulOffset = (uint)pGCtable.ulNextBlock;
+				ulOffset = pGCtable.ulNextBlock;
 				pGCtable.ulNextBlock += ulSize;
 				pGCtable.bChanged |= 1;
 			}
@@ -591,7 +591,7 @@ namespace SylaTra.DbfData
 					if (pGCtable.usItems == 0 && pGCtable.ulDirPage != 0)
 					{
 						uint ulPage = pGCtable.ulDirPage;
-						uint ulTempBlock = (uint)((pGCtable.ulSize + uiMemoBlockSize - 1) / uiMemoBlockSize);
+						uint ulTempBlock = (pGCtable.ulSize + uiMemoBlockSize - 1) / uiMemoBlockSize;
 						if (pGCtable.ulRevPage != 0)
 						{
 							ulTempBlock <<= 1;
@@ -599,7 +599,7 @@ namespace SylaTra.DbfData
 								ulPage = pGCtable.ulRevPage;
 						}
 						ulPage /= uiMemoBlockSize;
-						if (ulPage + ulTempBlock == (uint)pGCtable.ulNextBlock)
+						if (ulPage + ulTempBlock == pGCtable.ulNextBlock)
 						{
 							pGCtable.ulDirPage = pGCtable.ulRevPage = 0;
 							pGCtable.ulNextBlock -= ulTempBlock;
@@ -1284,10 +1284,10 @@ namespace SylaTra.DbfData
 							pItem = (int)rddFuncs.GetLEUint32(byteBuffer);
 							break;
 						case 1016:
-							pItem = (double)rddFuncs.GetLEDouble(byteBuffer, 0);
+							pItem = rddFuncs.GetLEDouble(byteBuffer, 0);
 							break;
 						case 1017:
-							pItem = (double)0.0;
+							pItem = 0.0;
 							break;
 						case 1:
 							if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
@@ -1386,7 +1386,7 @@ namespace SylaTra.DbfData
 					else if (uiMemoVersion == 3 &&
 						(ulLen + 8) % uiMemoBlockSize != 0)
 					{
-						uint ulSize2 = (uint)((ulLen + 8 + uiMemoBlockSize - 1) / uiMemoBlockSize);
+						uint ulSize2 = (ulLen + 8 + uiMemoBlockSize - 1) / uiMemoBlockSize;
 						memoHandler.FileWriteAt(rddFuncs.StringToBytes("¯"), 1, GetBlockOffset(ulStoredBlock + ulSize2) - 1);
 					}
 				fMemoFlush = true;
