@@ -909,8 +909,7 @@ namespace SylaTra.DbfData
 						byte[] byteArray;
 						if (pItem is string)
 						{
-							string temp = (string)pItem;
-							byteArray = this.Encoder.GetBytes(temp);
+							byteArray = this.Encoder.GetBytes((string)pItem);
 						}
 						else
 							byteArray = (byte[])pItem;
@@ -1413,8 +1412,7 @@ namespace SylaTra.DbfData
 			if (pItem is string)
 			{
 				ulType = 1;
-				string t = (string)pItem;
-				pbMemoBuf = this.Encoder.GetBytes(t);
+				pbMemoBuf = this.Encoder.GetBytes((string)pItem);
 				ulLen = (uint)pbMemoBuf.Length;
 				if (bMemoType == 3)
 					ulType = 1;
@@ -2511,9 +2509,8 @@ namespace SylaTra.DbfData
 							{
 								if (bMemoType == 2)
 								{
-									string tempObj = Session.setGetMFileExt();
-									szTemp = tempObj;
-									if (tempObj != null && szTemp.Length > 0)
+									szTemp = Session.setGetMFileExt();
+									if (szTemp != null && szTemp.Length > 0)
 									{
 										pItem = szTemp;
 										break;
