@@ -827,7 +827,7 @@ namespace SylaTra.DbfData
 			uint ulArrayCount = 0, ulSize = 0;
 			uint u, ulDataLen = 14;
 			double dNumber;
-			int iType, iLen, iDec;
+			int iValue, iLen, iDec;
 
 			switch (GetObjectType(pItem))
 			{
@@ -842,15 +842,15 @@ namespace SylaTra.DbfData
 						ulDataLen += StoreSixItem(((Array)pItem).GetValue(u), bBufPtr, ref bufOffset);
 					break;
 				case 'I':
-					iType = System.Convert.ToInt32(pItem);
+					iValue = System.Convert.ToInt32(pItem);
 					iLen = 8;
 					iDec = 0;
-					if (rddFuncs.LimitInt32(iType))
+					if (rddFuncs.LimitInt32(iValue))
 					{
 						rddFuncs.PutLEUint16(bBufPtr, bufOffset, (short)2);
 						rddFuncs.PutLEUint16(bBufPtr, bufOffset + 2, (short)iLen);
 						rddFuncs.PutLEUint16(bBufPtr, bufOffset + 4, (short)iDec);
-						rddFuncs.PutLEUInt32(bBufPtr, bufOffset + 6, iType);
+						rddFuncs.PutLEUInt32(bBufPtr, bufOffset + 6, iValue);
 						bufOffset += 14;
 					}
 					else
@@ -860,7 +860,7 @@ namespace SylaTra.DbfData
 						rddFuncs.PutLEUint16(bBufPtr, bufOffset, (short)8);
 						rddFuncs.PutLEUint16(bBufPtr, bufOffset + 2, (short)iLen);
 						rddFuncs.PutLEUint16(bBufPtr, bufOffset + 4, (short)iDec);
-						rddFuncs.PutLEDouble(bBufPtr, bufOffset + 6, iType);
+						rddFuncs.PutLEDouble(bBufPtr, bufOffset + 6, iValue);
 						bufOffset += 14;
 					}
 					break;
@@ -1491,28 +1491,28 @@ namespace SylaTra.DbfData
 						pItem is Int16 || pItem is UInt16 ||
 						pItem is Int32 || pItem is UInt32)
 					{
-						int iType = System.Convert.ToInt32(pItem);
+						int iValue = System.Convert.ToInt32(pItem);
 
-						if (rddFuncs.LimitInt8(iType))
+						if (rddFuncs.LimitInt8(iValue))
 						{
 							ulType = 1010;
 							ulLen = 1;
-							itemBuffer[0] = (byte)iType;
+							itemBuffer[0] = (byte)iValue;
 							pbMemoBuf = itemBuffer;
 						}
-						else if (rddFuncs.LimitInt16(iType))
+						else if (rddFuncs.LimitInt16(iValue))
 						{
 							ulType = 1012;
 							ulLen = 2;
-							rddFuncs.PutLEUint16(itemBuffer, (short)iType);
+							rddFuncs.PutLEUint16(itemBuffer, (short)iValue);
 							pbMemoBuf = itemBuffer;
 						}
 						else
-							if (rddFuncs.LimitInt32(iType))
+							if (rddFuncs.LimitInt32(iValue))
 							{
 								ulType = 1014;
 								ulLen = 4;
-								rddFuncs.PutLEUInt32(itemBuffer, iType);
+								rddFuncs.PutLEUInt32(itemBuffer, iValue);
 								pbMemoBuf = itemBuffer;
 							}
 							else
