@@ -370,7 +370,7 @@ namespace SylaTra.DbfData
 		 */
 		private FPTHEADER ReadFptHeader()
 		{
-			byte[] bRawData = memoHandler.ReadBytes(0, 1024);
+			byte[] bRawData = memoHandler.ReadBytes(0, FPTHEADER.FptHeaderSize);
 			if (bRawData.Length < 512)
 				return null;
 
@@ -437,7 +437,7 @@ namespace SylaTra.DbfData
 		 */
 		private bool WriteFptHeader(FPTHEADER fptHeader, uint ulSize)
 		{
-			byte[] headerArray = new byte[1024];
+			byte[] headerArray = new byte[FPTHEADER.FptHeaderSize];
 			int offset = 0;
 
 			if (bMemoType == 3 || bMemoType == 1)

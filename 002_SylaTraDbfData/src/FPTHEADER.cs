@@ -5,7 +5,7 @@ namespace SylaTra.DbfData
         /// <summary>
         /// The header occupies a fixed 1024 bytes at the start of the file.
         /// </summary>
-        public const int FtpHeaderSize = 1024;
+        public const int FptHeaderSize = 1024;
 
         public uint nextBlock;
         public uint blockSize;
