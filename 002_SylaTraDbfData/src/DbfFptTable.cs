@@ -225,7 +225,7 @@ namespace SylaTra.DbfData
 				if (ulByteSize == 0)
 				{
 					offset = GetBlockOffset(ulOffset);
-					byte[] data = memoHandler.ReadBytes(offset, 8);
+					byte[] data = memoHandler.ReadBytes(offset, FPTBLOCK.FptBlockSize);
 					gcBlock = new FPTBLOCK();
 
 					gcBlock.type = rddFuncs.GetBEUInt32(data, 0);
@@ -632,7 +632,7 @@ namespace SylaTra.DbfData
 							rddFuncs.PutLEUInt32(bData, (i - last) * 8 + 2, (int)(pGCtable.pGCitems[i].ulOffset * uiMemoBlockSize));
 							rddFuncs.PutLEUInt32(bData, (i - last) * 8 + 6, (int)(pGCtable.pGCitems[i].ulSize * uiMemoBlockSize));
 						}
-						if (!memoHandler.FileWriteAt(gcBlock.GetByteBuffer(), 8, (int)pGCtable.ulDirPage) ||
+						if (!memoHandler.FileWriteAt(gcBlock.GetByteBuffer(), FPTBLOCK.FptBlockSize, (int)pGCtable.ulDirPage) ||
 							!memoHandler.FileWriteAt(bData, (int)pGCtable.ulSize, (int)pGCtable.ulDirPage + 8))
 							throw new DbfException(DbfErrorMessage.ErrorWrite);
 						if (pGCtable.ulRevPage != 0)
@@ -642,7 +642,7 @@ namespace SylaTra.DbfData
 								rddFuncs.PutLEUInt32(bData, (i - last) * 8 + 2, (int)(pGCtable.pGCitems[i].ulSize * uiMemoBlockSize));
 								rddFuncs.PutLEUInt32(bData, (i - last) * 8 + 6, (int)(pGCtable.pGCitems[i].ulOffset * uiMemoBlockSize));
 							}
-							if (!memoHandler.FileWriteAt(gcBlock.GetByteBuffer(), 8, (int)pGCtable.ulRevPage) ||
+							if (!memoHandler.FileWriteAt(gcBlock.GetByteBuffer(), FPTBLOCK.FptBlockSize, (int)pGCtable.ulRevPage) ||
 								!memoHandler.FileWriteAt(bData, (int)pGCtable.ulSize, (int)pGCtable.ulRevPage + 8))
 								throw new DbfException(DbfErrorMessage.ErrorWrite);
 						}
@@ -1365,7 +1365,7 @@ namespace SylaTra.DbfData
 					FPTBLOCK fptBlock = new FPTBLOCK();
 					fptBlock.type = ulType;
 					fptBlock.size = ulLen;
-					if (!memoHandler.FileWriteAt(fptBlock.GetByteBuffer(), 8, offset))
+					if (!memoHandler.FileWriteAt(fptBlock.GetByteBuffer(), FPTBLOCK.FptBlockSize, offset))
 						throw new DbfException(DbfErrorMessage.ErrorWrite);
 					offset += 8;
 				}
@@ -2314,7 +2314,7 @@ namespace SylaTra.DbfData
 								{
 									byte[] dtBlock;
 									FPTBLOCK fptBlock = new FPTBLOCK();
-									dtBlock = memoHandler.ReadBytes(GetBlockOffset(ulBlock), 8);
+									dtBlock = memoHandler.ReadBytes(GetBlockOffset(ulBlock), FPTBLOCK.FptBlockSize);
 									fptBlock.size = rddFuncs.GetBEUInt32(dtBlock, 4);
 
 									ulLen = fptBlock.size + 8;
