@@ -386,7 +386,7 @@ namespace SylaTra.DbfData
             {
                 // Returns the current memo extension and, if pItem holds an extension starting
                 // with a dot followed by more text, sets it as the new one.
-                case 6:
+                case (uint)RDDI.MEMOEXT:
                     pData = (DbfData)pRDD.lpvCargo;
                     szExt = pItem as string;
                     if (!string.IsNullOrEmpty(szExt))
@@ -401,7 +401,7 @@ namespace SylaTra.DbfData
                         }
                     }
                     // The old value is returned before any new extension is stored.
-                    pItem = string.IsNullOrEmpty(pData.szMemoExt) ? DBT_MEMOEXT : pData.szMemoExt; ;
+                    pItem = string.IsNullOrEmpty(pData.szMemoExt) ? DBT_MEMOEXT : pData.szMemoExt;
                     if (!string.IsNullOrEmpty(szExt))
                     {
                         pData.szMemoExt = szExt;
