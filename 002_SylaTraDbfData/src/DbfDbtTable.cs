@@ -202,7 +202,7 @@ namespace SylaTra.DbfData
                     }
                     else
                     {
-                        pItem = 512;
+                        pItem = DBT_BLOCKSIZE;
                     }
                     break;
                 case (uint)DBI.MEMOTYPE:
@@ -304,7 +304,7 @@ namespace SylaTra.DbfData
             string szFileName;
 
             // New memo files always use 512-byte blocks whatever the settings say.
-            uiMemoBlockSize = 512;
+            uiMemoBlockSize = DBT_BLOCKSIZE;
             if (pCreateInfo != null)
             {
                 szFileName = pCreateInfo.abName;
@@ -373,7 +373,7 @@ namespace SylaTra.DbfData
                 return false;
             }
             MemoFileName = szFileName;
-            uiMemoBlockSize = 512;
+            uiMemoBlockSize = DBT_BLOCKSIZE;
             return true;
         }
 
