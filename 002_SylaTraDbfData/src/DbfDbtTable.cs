@@ -391,11 +391,7 @@ namespace SylaTra.DbfData
                     szExt = pItem as string;
                     if (!string.IsNullOrEmpty(szExt))
                     {
-                        if (szExt[0] == '.' && szExt.Length > 1)
-                        {
-                            szExt = szExt;
-                        }
-                        else
+                        if (szExt[0] != '.' || szExt.Length <= 1)
                         {
                             szExt = null;
                         }
