@@ -22,7 +22,7 @@ namespace SylaTra.DbfData
         {
             tag_name = rddFuncs.ToString(buffer, offset, 12);
             // Reads the little-endian pointer at offset+12, straight after the 12 name bytes.
-            tag_header = rddFuncs.GetLEUint32(buffer, offset + 6 + 6); // 32-bit pointer in LIFO order
+            tag_header = rddFuncs.GetLEUint32(buffer, offset + 12); // 32-bit pointer in LIFO order
         }
     }
     #endregion
