@@ -199,14 +199,14 @@ namespace SylaTra.DbfData
 		//---------------------------------------------------
 		public byte[] ReadBytes(int count)
 		{
-			return mReader.ReadBytes((int)count);
+			return mReader.ReadBytes(count);
 		}
 
 		//---------------------------------------------------
 		public byte[] ReadBytes(int offset, int count)
 		{
 			mFs.Seek(offset, SeekOrigin.Begin);
-			return mReader.ReadBytes((int)count);
+			return mReader.ReadBytes(count);
 		}
 
 		//---------------------------------------------------
@@ -222,7 +222,7 @@ namespace SylaTra.DbfData
 		public bool ReadBytes(ref byte[] bytes, int fileOffsetBegin, int count)
 		{
 			mFs.Seek(fileOffsetBegin, SeekOrigin.Begin);
-			bytes = mReader.ReadBytes((int)count);
+			bytes = mReader.ReadBytes(count);
 			// A short read near end of file still replaces the caller's array, and the result is
 			// false when fewer than count bytes came back.
 			return bytes.Length == count;
@@ -232,7 +232,7 @@ namespace SylaTra.DbfData
 		public bool ReadBytes(byte[] bytes, int fileOffsetBegin, int bytesOffset, int count)
 		{
 			mFs.Seek(fileOffsetBegin, SeekOrigin.Begin);
-			byte[] tmpBytes = mReader.ReadBytes((int)count);
+			byte[] tmpBytes = mReader.ReadBytes(count);
 
 			// On a short read the destination buffer is left untouched.
 			if(tmpBytes.Length != count)
