@@ -281,9 +281,9 @@ namespace SylaTra.DbfData
 			bool fRtn = false;
 
 			/* check the type of locking to be done */
-			switch(usMode & 0xFF)
+			switch(usMode & DbfConst.FL_MASK)
 			{
-				case 0:
+				case DbfConst.FL_LOCK:
 					/* Perform a lock */
 					try
 					{
@@ -297,7 +297,7 @@ namespace SylaTra.DbfData
 						fRtn = mReadonly;
 					}
 					break;
-				case 1:
+				case DbfConst.FL_UNLOCK:
 					/* perform an unlock */
 					try
 					{
@@ -310,7 +310,7 @@ namespace SylaTra.DbfData
 					}
 					break;
 				default:
-					throw new DbfNotImplementedException($"Not Implemented Mode {usMode & 0xFF}.");
+					throw new DbfNotImplementedException($"Not Implemented Mode {usMode & DbfConst.FL_MASK}.");
 			}
   return fRtn;
 }
