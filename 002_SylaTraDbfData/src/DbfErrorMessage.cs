@@ -138,7 +138,7 @@ namespace SylaTra.DbfData
         /// <summary>
         /// Bad count of locks.
         /// </summary>
-        public static string BadСountOfLocks = "Bad count of locks.";
+        public static string BadCountOfLocks = "Bad count of locks.";
 
         /// <summary>
         /// Index unlock error.
