@@ -124,7 +124,7 @@ namespace SylaTra.DbfData
         {
             // The header occupies exactly one index page, so this is NtxConst.NTXBLOCKSIZE, 1 <<
             // 10 = 1024 bytes.
-            get { int size = NtxConst.NTXBLOCKSIZE; return size; } // Page size is always 1024 bytes
+            get { return NtxConst.NTXBLOCKSIZE; } // Page size is always 1024 bytes
         }
     };
 
