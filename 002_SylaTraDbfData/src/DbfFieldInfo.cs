@@ -215,11 +215,10 @@ namespace SylaTra.DbfData
     {
       // Names match without regard to case, while Flags and Step are left out, so two fields that
       // differ only in flags compare equal. Both arguments must be non-null.
-      bool res = string.Compare(fieldA.Name, fieldB.Name, StringComparison.OrdinalIgnoreCase) == 0
+      return string.Compare(fieldA.Name, fieldB.Name, StringComparison.OrdinalIgnoreCase) == 0
       && (fieldA.Type == fieldB.Type)
       && (fieldA.Len == fieldB.Len)
       && (fieldA.Dec == fieldB.Dec);
-      return res;
     }
   }
 }
