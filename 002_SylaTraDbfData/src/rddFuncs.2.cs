@@ -185,9 +185,9 @@ namespace SylaTra.DbfData
         {
              uint tmp = GetBEUInt32(v);
              *b = (byte)(0xff & tmp);
-             *(byte*)(b + 1) = (byte)((0xff & (tmp >> 8)));
-             *(byte*)(b+ 2) = (byte)((0xff & (tmp >> 16)));
-             *(byte*)(b + 3) = (byte)((0xff & (tmp >> 24)));
+             *(b + 1) = (byte)((0xff & (tmp >> 8)));
+             *(b+ 2) = (byte)((0xff & (tmp >> 16)));
+             *(b + 3) = (byte)((0xff & (tmp >> 24)));
 
         }
         public static void PutBEUInt32(byte[] b, int offset, uint v)
@@ -217,7 +217,7 @@ namespace SylaTra.DbfData
         /// </summary>
         public unsafe static uint GetBEUInt32(byte* b)
         {
-            uint tmp = (uint)((*(byte*)(b + 3) << 24) + (*(byte*)(b + 2) << 16) + (*(byte*)(b + 1) << 8) + *b);
+            uint tmp = (uint)((*(b + 3) << 24) + (*(b + 2) << 16) + (*(b + 1) << 8) + *b);
             uint p = (tmp & 0xff) << 24 | (tmp & 0xFF00) << 8 | (tmp & 0xFF0000) >> 8 | (tmp & 0xff000000) >> 24;
 
             return p;
@@ -293,8 +293,8 @@ namespace SylaTra.DbfData
         public static UInt64 GetLEUint64(byte[] p,int offset)
         {   
         UInt64 num ;
-            num = (UInt64) ( p[offset] + ((UInt64)p[offset + 1] << 8) + ((UInt64)p[offset + 2] << 16) + ((UInt64)p[offset + 3] << 24)
-            + ((UInt64)p[offset + 4] << 32) + ((UInt64)p[offset + 5] << 40) + ((UInt64)p[offset + 6] << 48) + ((UInt64)p[offset+7] << 56));
+            num = p[offset] + ((UInt64)p[offset + 1] << 8) + ((UInt64)p[offset + 2] << 16) + ((UInt64)p[offset + 3] << 24)
+            + ((UInt64)p[offset + 4] << 32) + ((UInt64)p[offset + 5] << 40) + ((UInt64)p[offset + 6] << 48) + ((UInt64)p[offset+7] << 56);
         return num;
         }
         /// <summary>
@@ -318,9 +318,9 @@ namespace SylaTra.DbfData
         public unsafe static void PutLEUInt32(byte* b, int v)
         {
             *b = (byte)(0xff & v);
-            *(byte*)(b + 1) = (byte)((0xff & (v >> 8)));
-            *(byte*)(b + 2) = (byte)((0xff & (v >> 16)));
-            *(byte*)(b + 3) = (byte)((0xff & (v >> 24)));
+            *(b + 1) = (byte)((0xff & (v >> 8)));
+            *(b + 2) = (byte)((0xff & (v >> 16)));
+            *(b + 3) = (byte)((0xff & (v >> 24)));
         }
         /// <summary>
         /// Reads a signed 24-bit little-endian value. The top bit of the third byte fills the high
@@ -493,7 +493,7 @@ namespace SylaTra.DbfData
         {
             for (uint i = 0; i < count; ++i)
             {
-                pDest[i] = (byte)c;
+                pDest[i] = c;
             }
         }
         public unsafe static void MemCpy(byte* pDest, byte* pSrc, int count)
@@ -552,10 +552,10 @@ namespace SylaTra.DbfData
             switch (count)
             {
                 case 2:
-                    value = (int)(p[offset] << 8 | p[offset + 1]);
+                    value = p[offset] << 8 | p[offset + 1];
                     break;
                 case 4:
-                    value = (int)(p[offset] << 24 | p[offset + 1] << 16 | p[offset + 2] << 8 | p[offset + 3]);
+                    value = p[offset] << 24 | p[offset + 1] << 16 | p[offset + 2] << 8 | p[offset + 3];
                     break;
                 case 3:
                 default:
@@ -679,8 +679,8 @@ namespace SylaTra.DbfData
             // time <= 0 leaves the ref outputs unchanged, so callers must preset them.
             if (time > 0)
             {
-                hour = (int)Math.DivRem(time, 3600000, out time);//除
-                minute = (int)Math.DivRem(time, 60000, out time);//除
+                hour = Math.DivRem(time, 3600000, out time);//除
+                minute = Math.DivRem(time, 60000, out time);//除
                 double s = time / 1000.0;
                 // Rounds to the nearest second but clamps to 59, so 59.6 s does not roll over into
                 // the next minute.
@@ -1210,7 +1210,7 @@ namespace SylaTra.DbfData
                     lN = (byte)((String)pNumber)[0];
                else
                 {
-                    lN = (int)0;
+                    lN = 0;
                     lSize = -1;
                 }
 
