@@ -670,7 +670,7 @@ namespace SylaTra.DbfData
             if ((iHour >= 0) && (iHour <= 23) && (iMinute >= 0)
                 && (iMinute <= 59) && (dSeconds >= 0) && (dSeconds < 60))
             {
-                iRet = iHour * 3600 * MilliSec + iMinute * 60 * MilliSec + (int)(dSeconds * 1000);
+                iRet = iHour * 3600 * MilliSec + iMinute * 60 * MilliSec + (int)(dSeconds * MilliSec);
             }
             return iRet;
         }
