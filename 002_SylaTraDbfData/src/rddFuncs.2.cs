@@ -626,11 +626,11 @@ namespace SylaTra.DbfData
         {
             if (iYear >= 0 && iYear <= 9999 && iMonth >= 1 && iMonth <= 12 && iDay >= 1)
             {
-                int[] daysKValues = new int[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+                int[] daysInMonth = new int[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
 
                 // Feb 29 only passes the table check in leap years: divisible by 4, and not by 100
                 // unless also by 400.
-                if ((iDay <= daysKValues[(iMonth - 1)]) || (((iDay == 29) && (iMonth == 2)) && (((iYear & 3) == 0) && ((iYear % 100 != 0) || (iYear % 400 == 0)))))
+                if ((iDay <= daysInMonth[(iMonth - 1)]) || (((iDay == 29) && (iMonth == 2)) && (((iYear & 3) == 0) && ((iYear % 100 != 0) || (iYear % 400 == 0)))))
                 {
                     // January and February count as months 13 and 14 of the previous year, so the
                     // leap day falls at the end of the counted year.
