@@ -122,8 +122,7 @@ namespace SylaTra.DbfData
         }
         public static byte[] StringToBytes(String s)
         {
-            byte[] b = cdp.GetBytes(s);
-            return b;
+            return cdp.GetBytes(s);
         }
         public static void DoubleToIeee754(double value, byte[] buf)
         {
@@ -204,13 +203,11 @@ namespace SylaTra.DbfData
         {
              // Reads four bytes as a big-endian value; the int sum wraps past 2^31 and the cast
              // restores the unsigned bits.
-             uint tmp = (uint)((b[0] << 24) + (b[1] << 16) + (b[2] << 8) + b[3]);
-            return  tmp;
+             return (uint)((b[0] << 24) + (b[1] << 16) + (b[2] << 8) + b[3]);
         }
         public static uint GetBEUInt32(byte[] b,int offset)
         {
-            uint tmp = (uint)((b[offset] << 24) + (b[1 + offset] << 16) + (b[2+offset] << 8) + b[3 + offset]);
-            return tmp;
+            return (uint)((b[offset] << 24) + (b[1 + offset] << 16) + (b[2+offset] << 8) + b[3 + offset]);
         }
         /// <summary>
         /// Reads little-endian, then swaps the bytes, so the net result is a big-endian read.
@@ -218,9 +215,8 @@ namespace SylaTra.DbfData
         public unsafe static uint GetBEUInt32(byte* b)
         {
             uint tmp = (uint)((*(b + 3) << 24) + (*(b + 2) << 16) + (*(b + 1) << 8) + *b);
-            uint p = (tmp & 0xff) << 24 | (tmp & 0xFF00) << 8 | (tmp & 0xFF0000) >> 8 | (tmp & 0xff000000) >> 24;
+            return (tmp & 0xff) << 24 | (tmp & 0xFF00) << 8 | (tmp & 0xFF0000) >> 8 | (tmp & 0xff000000) >> 24;
 
-            return p;
         }
 
         /// <summary>
@@ -228,8 +224,7 @@ namespace SylaTra.DbfData
         /// </summary>
         public static uint GetBEUInt24(byte[] p)
         {
-            uint i1 =  (uint)(p[2]|(p[1] << 8) |(p[0] << 16));
-            return i1;
+            return (uint)(p[2]|(p[1] << 8) |(p[0] << 16));
         }
         /// <summary>
         /// Swaps the two bytes of w, 0x1234 -&gt; 0x3412.
@@ -267,8 +262,7 @@ namespace SylaTra.DbfData
         }
         public static int Byte4ToInt32(byte[] b, int offset)
         {
-            int l = (b[offset + 3] << 24) + (b[offset + 2] << 16) + (b[offset + 1] << 8) + b[offset];
-            return l;
+            return (b[offset + 3] << 24) + (b[offset + 2] << 16) + (b[offset + 1] << 8) + b[offset];
         }
         public static void PutLEUInt32(byte[] b, int v)
         {
@@ -284,8 +278,7 @@ namespace SylaTra.DbfData
         /// </summary>
         public static long GetLEInt64(byte[] p,int offset)
         {
-            long num = (long)(GetLEUint64(p,offset));
-            return num;
+            return (long)(GetLEUint64(p,offset));
         }
         /// <summary>
         /// Casts to UInt64 before each shift keep bytes 4..7 from being lost to 32-bit shifts.
@@ -328,8 +321,7 @@ namespace SylaTra.DbfData
         /// </summary>
         public static int GetLEInt24(byte[] p, int offset)
         {
-            int i = p[offset] + (p[offset + 1] << 8) + (p[offset + 2] << 16) + (((p[offset + 2] & 0x80) != 0 ? 0xFF : 0) << 24);
-            return i;
+            return p[offset] + (p[offset + 1] << 8) + (p[offset + 2] << 16) + (((p[offset + 2] & 0x80) != 0 ? 0xFF : 0) << 24);
         }
         /// <summary>
         /// Stores the low 24 bits only; the sign lives in bit 23 for GetLEInt24.
@@ -367,9 +359,8 @@ namespace SylaTra.DbfData
         }
         public unsafe static UInt16 GetLEUInt16(byte* b)
         {
-            ushort v =(ushort)((*(b + 1) << 8) + (*b));
+            return (ushort)((*(b + 1) << 8) + (*b));
 
-             return v;
         }
         public static UInt16 Byte2ToUInt16(byte[] b){
             UInt16 l = 0;
@@ -429,8 +420,7 @@ namespace SylaTra.DbfData
         }
         public static double Bytes8ToDouble(byte[] b)
         {
-            double o = BitConverter.ToDouble(b, 0);
-            return o;
+            return BitConverter.ToDouble(b, 0);
         }
         public static byte[] ByteArrayCopy(byte[] SourceArray, int StartIndex, int Length)
         {
@@ -515,8 +505,7 @@ namespace SylaTra.DbfData
             {
                 arr1[i] = pSrc[offset + i];
             }
-            double d = BitConverter.ToDouble(arr1, 0);
-            return d;
+            return BitConverter.ToDouble(arr1, 0);
         }
 
         /// <summary>
@@ -654,8 +643,7 @@ namespace SylaTra.DbfData
             int minute=0;
             int seconds = 0;
             TimeDecode(time, ref hour, ref minute, ref seconds);
-            DateTime dt = new DateTime(year, month, day, hour, minute, seconds);
-            return dt;
+            return new DateTime(year, month, day, hour, minute, seconds);
         }
         public static int TimeEncode(System.DateTime dt)
         {
@@ -741,8 +729,7 @@ namespace SylaTra.DbfData
         }
         public static int ToInt(byte[] pDest, int offset, int count)
         {
-            int value = _ToInt(pDest, offset, count) ;
-            return value;
+            return _ToInt(pDest, offset, count) ;
         }
         /// <summary>
         /// 把”yyyyMMdd“转化成long
