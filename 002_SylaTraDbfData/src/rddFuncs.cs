@@ -72,14 +72,14 @@ namespace SylaTra.DbfData
             // The key and FOR expressions are each read from a 256-byte field, matching
             // NTX_MAX_KEY and NTX_MAX_EXP. The key field runs from 22 to 277 and the FOR field
             // from 282 to 537.
-            key_expr = rddFuncs.ToString(buffer, 22, 256);
+            key_expr = rddFuncs.ToString(buffer, 22, NtxConst.NTX_MAX_KEY);
             // The four flag bytes sit between the key expression and the FOR expression, at
             // offsets 278 to 281.
             unique = buffer[278];
             unknown1 = buffer[279];
             descend = buffer[280];
             unknown2 = buffer[281];
-            for_expr = rddFuncs.ToString(buffer, 282, 256);
+            for_expr = rddFuncs.ToString(buffer, 282, NtxConst.NTX_MAX_EXP);
             tag_name = rddFuncs.ToString(buffer, 538, NtxConst.NTX_MAX_TAGNAME + 2);
             custom = buffer[550];
 
