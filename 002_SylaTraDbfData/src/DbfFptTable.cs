@@ -1211,7 +1211,7 @@ namespace SylaTra.DbfData
 					{
 						case 2:
 							{
-								if (TableType == 2)
+								if (TableType == DBFTableType.VisualFox)
 								{
 									if ((Fields[(int)uiIndex - 1].Flags & DbfFieldFlags.Binary) != 0)
 										pItem = byteBuffer;
