@@ -192,8 +192,7 @@ namespace SylaTra.DbfData
                 case SetDateFormat.YMD:
                     System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
                     string format = culture.DateTimeFormat.ShortDatePattern;
-                    string a = dExpression.ToString(format, culture.DateTimeFormat);
-                    return a;
+                    return dExpression.ToString(format, culture.DateTimeFormat);
             }
         }
 
@@ -863,7 +862,7 @@ namespace SylaTra.DbfData
                     pItem = (object)fEof;
                     break;
                 case DBI_FILTER:
-                    pItem = (string)dbfi.abFilterText;
+                    pItem = dbfi.abFilterText;
                     break;
                 case DBI_FOUND:
                     pItem=fFound;
@@ -904,7 +903,7 @@ namespace SylaTra.DbfData
                             }
                         }
                     }
-                    pItem = (bool)fRelational;
+                    pItem = fRelational;
                     break;
 
                 case DBI_RELATIVE:
@@ -1262,7 +1261,7 @@ namespace SylaTra.DbfData
             // kept; in every other case values are copied field by field.
             if ((pTransInfo.uiFlags & DBT_MATCHSTRUCTURE) != 0 && (pTransInfo.uiFlags & DBT_DONTDELETE) != 0)
             {
-                if (!Info(7, ref pRecSize))     // record length
+                if (!Info(DbfConst.DBI_GETRECSIZE, ref pRecSize))     // record length
                 {
                     return false;
                 }
