@@ -828,9 +828,9 @@ namespace SylaTra.DbfData
             object expression = Eval(Expression);
             // Key results longer than 240 characters are cut with LEFT: a 300-character key
             // expression becomes LEFT(expr,240).
-            if ((expression is string) && (((string)expression).Length > 240))
+            if ((expression is string) && (((string)expression).Length > DbfConst.CDX_MAXKEY))
             {
-                Expression = string.Format("LEFT({0},{1})", Expression, 240);
+                Expression = string.Format("LEFT({0},{1})", Expression, DbfConst.CDX_MAXKEY);
             }
             // Create table
             this.table.OrderCreate(IndexName, Expression, ForExpression, this._TmpIndexFileName, Ascend, true);
@@ -874,9 +874,9 @@ namespace SylaTra.DbfData
             get
             {
                 DBORDERINFO info = new DBORDERINFO();
-                // Order info item 5 is requested and its result read as a string; a non-string
-                // result gives null.
-                this.table.OrderInfo(5, ref info);
+                // Order info item DBOI_NAME is requested and its result read as a string; a
+                // non-string result gives null.
+                this.table.OrderInfo(DbfConst.DBOI_NAME, ref info);
                 return info.itmResult as string;
             }
             set
