@@ -144,8 +144,8 @@ namespace SylaTra.DbfData
         {
             get
             {
-                object[] record = new object[(Fields).Count];
-                for(int k = 0; k < ((Fields).Count); k++)
+                object[] record = new object[Fields.Count];
+                for(int k = 0; k < Fields.Count; k++)
                 {
                     if(Fields[k].InternalType == 'C')
                         record[k] = ((string)this[k]).TrimEnd();
@@ -516,8 +516,8 @@ namespace SylaTra.DbfData
             get
             {
                 DBORDERINFO di = new DBORDERINFO();
-                // Order info query 5 returns the active order name as a string.
-                table.OrderInfo(5, ref di);
+                // Order info query DBOI_NAME returns the active order name as a string.
+                table.OrderInfo(DbfConst.DBOI_NAME, ref di);
                 return di.itmResult as string;
             }
             set
@@ -573,7 +573,7 @@ namespace SylaTra.DbfData
         }
         public int OrdKeyNo
         {
-            get { return (int)table.OrdKeyNo(); }
+            get { return table.OrdKeyNo(); }
         }
         public void OrdKeyGoto(int ulKeyNo)
         {
