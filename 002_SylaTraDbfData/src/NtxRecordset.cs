@@ -787,7 +787,7 @@ namespace SylaTra.DbfData
 
             // The child must be an NtxRecordset; any other IDbfRecordset throws
             // InvalidCastException here.
-            NtxRecordset childRecordset = (NtxRecordset) (object)ChildRecordset;
+            NtxRecordset childRecordset = (NtxRecordset)ChildRecordset;
 
 
             table.SetRelation(childRecordset.table, Expresion, null, null, false);
@@ -799,7 +799,7 @@ namespace SylaTra.DbfData
             ArgumentIsNull("Expresion", Expresion);
 
 
-            NtxRecordset childRecordset = (NtxRecordset) (object)ChildRecordset;
+            NtxRecordset childRecordset = (NtxRecordset)ChildRecordset;
 
 
             table.SetRelation(childRecordset.table, Expresion, null, null, Scoped);
