@@ -626,33 +626,33 @@ namespace SylaTra.DbfData
             DataTable dt = null;
             // Opened shared and read-only, so other users can keep the file open during the
             // export.
-            using(NtxRecordset _dbfTable = new NtxRecordset(dbfTable, true, true))
+            using(NtxRecordset recordset = new NtxRecordset(dbfTable, true, true))
             {
-                dt = CreateDataTable(_dbfTable);
+                dt = CreateDataTable(recordset);
                 // Deleted records are hidden so they are never copied to the DataTable.
-                _dbfTable.ShowDeletedRecord = false;
+                recordset.ShowDeletedRecord = false;
                 if(!string.IsNullOrEmpty(indexName))
-                    _dbfTable.Index = indexName;
+                    recordset.Index = indexName;
 
-                _dbfTable.MoveFirst();
+                recordset.MoveFirst();
                 bool rowAccepted;
                 bool noExpr = string.IsNullOrEmpty(forExpression);
-                while(!_dbfTable.Eof)
+                while(!recordset.Eof)
                 {
                     // The filter expression must evaluate to a bool on every record; anything else
                     // makes the cast throw.
-                    rowAccepted = noExpr || (bool)_dbfTable.Eval(forExpression);
+                    rowAccepted = noExpr || (bool)recordset.Eval(forExpression);
                     if(rowAccepted)
                     {
                         // A memo comes as bytes; its column holds the text.
-                        object[] values = _dbfTable.Values;
+                        object[] values = recordset.Values;
                         for(int k = 0; k < values.Length; k++)
-                            if(values[k] is byte[]) values[k] = _dbfTable.Encoding.GetString((byte[])values[k]);
+                            if(values[k] is byte[]) values[k] = recordset.Encoding.GetString((byte[])values[k]);
                         dt.Rows.Add(values);
                     }
-                    _dbfTable.MoveNext();
+                    recordset.MoveNext();
                 }
-                _dbfTable.Close();
+                recordset.Close();
             }
             return dt;
         }
