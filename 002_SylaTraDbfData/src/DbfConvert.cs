@@ -102,7 +102,7 @@ namespace SylaTra.DbfData
       using (var dbc = new DbfRecordset(fullDbcPath, true, true))
       {
         FillListTables(dbc, tableList);
-        tableList.Sort(CompareDinosByLength);
+        tableList.Sort(CompareTablesByName);
         dbc.Close();
       }
       return tableList;
@@ -129,7 +129,7 @@ namespace SylaTra.DbfData
     /// <summary>
     /// Null names sort before all others; two nulls count as equal.
     /// </summary>
-    private static int CompareDinosByLength(DbcTableInfo table1, DbcTableInfo table2)
+    private static int CompareTablesByName(DbcTableInfo table1, DbcTableInfo table2)
     {
       string valueName1 = table1.Name;
       string valueName2 = table2.Name;
