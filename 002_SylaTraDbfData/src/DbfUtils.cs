@@ -11,11 +11,11 @@ namespace SylaTra.DbfData
     public class InfoCheckStruct
     {
         internal InfoCheckStruct() { }
-        internal InfoCheckStruct(InfoCheckStructType infoType, DbfFieldInfo oldField, DbfFieldInfo mewField)
+        internal InfoCheckStruct(InfoCheckStructType infoType, DbfFieldInfo oldField, DbfFieldInfo newField)
         {
             InfoType = infoType;
             OldField = oldField;
-            NewField = mewField;
+            NewField = newField;
         }
         public InfoCheckStructType InfoType { get; internal set; }
         public DbfFieldInfo OldField { get; internal set; }
