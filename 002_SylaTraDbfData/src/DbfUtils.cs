@@ -152,9 +152,9 @@ namespace SylaTra.DbfData
         /// <summary>
         /// None and any page not listed give 0x00, which GetEncoding turns into Encoding.Default.
         /// </summary>
-        internal static byte ConvertDbfCodePage(DbfCodePage СodePage)
+        internal static byte ConvertDbfCodePage(DbfCodePage CodePage)
         {
-            switch (СodePage)
+            switch (CodePage)
             {
                 case DbfCodePage.IBM437:
                     return 0x01;
@@ -192,9 +192,9 @@ namespace SylaTra.DbfData
                     return 0x00;
             }
         }
-        internal static Encoding GetEncoding(DbfCodePage СodePage)
+        internal static Encoding GetEncoding(DbfCodePage CodePage)
         {
-            return GetEncoding(ConvertDbfCodePage(СodePage));
+            return GetEncoding(ConvertDbfCodePage(CodePage));
         }
         /// <summary>
         /// This table also knows 0x7C, 0x7D and 0x7E, which have no DbfCodePage value above, so
