@@ -101,8 +101,7 @@ namespace SylaTra.DbfData
         /// </summary>
         public static int GetFieldDefaultDec(DbfFieldType dbfType)
         {
-            int res = 0;
-            return res;
+            return 0;
         }
         //CodePageID  CodePage       Xbase Character Set                     Language Driver                         Operating system
         //0x01        cp437          US MS-DOS                               dBASE                                   MS-DOS
