@@ -415,14 +415,14 @@ namespace SylaTra.DbfData
         /// <param name="IndexName">Index Name</param>
         /// <param name="Expression">Index expression</param>
         /// <param name="ForExpression">For expression</param>
-        /// <param name="Desc">Order flag: true sorts ascending, as TagInfo.Ascend</param>
+        /// <param name="Ascend">Order flag: true sorts ascending, as TagInfo.Ascend</param>
         /// <returns>The new index</returns>
-        public TagInfo AppendIndex(string IndexName, string Expression, string ForExpression, bool Desc)
+        public TagInfo AppendIndex(string IndexName, string Expression, string ForExpression, bool Ascend)
         {
             // Mirrors AppendField: a tag with no OldTag reports Append and is only created, never
             // compared.
             InfoTag NI = new InfoTag();
-            NI.NewTag = new TagInfo(IndexName, Expression, ForExpression, Desc);
+            NI.NewTag = new TagInfo(IndexName, Expression, ForExpression, Ascend);
             NI.NewIndexTag = _TagsInfo.Count;
             _TagsInfo.Add(NI);
             Indexes.Add(NI.NewTag);
@@ -446,7 +446,7 @@ namespace SylaTra.DbfData
 
         public TagInfo AppendIndex(TagInfo tag)
         {
-            // Ascend is passed into the Desc parameter position as it stands.
+            // The tag's Ascend is passed on as it stands.
             return AppendIndex(tag.Name, tag.Expression, tag.ForExpression, tag.Ascend);
         }
         /// <summary>
@@ -456,12 +456,12 @@ namespace SylaTra.DbfData
         /// <param name="IndexName">Index Name</param>
         /// <param name="Expression">Index expression</param>
         /// <param name="ForExpression">For  expression</param>
-        /// <param name="Desc">Order flag: true sorts ascending, as TagInfo.Ascend</param>
+        /// <param name="Ascend">Order flag: true sorts ascending, as TagInfo.Ascend</param>
         /// <returns>The new index</returns>
-        public TagInfo InsertIndex(int index, string IndexName, string Expression, string ForExpression, bool Desc)
+        public TagInfo InsertIndex(int index, string IndexName, string Expression, string ForExpression, bool Ascend)
         {
             InfoTag NI = new InfoTag();
-            NI.NewTag = new TagInfo(IndexName, Expression, ForExpression, Desc);
+            NI.NewTag = new TagInfo(IndexName, Expression, ForExpression, Ascend);
             NI.NewIndexTag = index;
             _TagsInfo.Insert(index, NI);
             Indexes.Insert(index, NI.NewTag);
