@@ -917,13 +917,13 @@ namespace SylaTra.DbfData
 
             // When there is no source or it has no records, no data can be lost, so conversion and
             // truncation warnings are not raised.
-            bool  rebuildInfo = (_Recordset == null) || (_Recordset.RecordCount == 0);
+            bool  isEmpty = (_Recordset == null) || (_Recordset.RecordCount == 0);
 
             // Check fileld structure
-            bool fChanged = CheckFields(messages, rebuildInfo);
+            bool fChanged = CheckFields(messages, isEmpty);
 
             // Check Indexes structure
-            bool iChanged = CheckIndexes(messages, rebuildInfo);
+            bool iChanged = CheckIndexes(messages, isEmpty);
 
             if (fChanged || iChanged)
             {
