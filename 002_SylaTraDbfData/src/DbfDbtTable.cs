@@ -228,7 +228,7 @@ namespace SylaTra.DbfData
 
             // Memo, picture and general fields all go through the memo file; other fields go to
             // the base table.
-            if (fHasMemo && (memoHandler != null) && ((lpField.uiType == (uint)DBFieldType.Memo) || (lpField.uiType == (uint)DBFieldType.Picture) || (lpField.uiType == (uint)DBFieldType.General)))
+            if (fHasMemo && (memoHandler != null) && ((lpField.uiType == DBFieldType.Memo) || (lpField.uiType == DBFieldType.Picture) || (lpField.uiType == DBFieldType.General)))
             {
                 // Deleted records give no memo value.
                 if (Deleted())
@@ -251,7 +251,7 @@ namespace SylaTra.DbfData
 
         public override bool PutValue(uint uiIndex, object pItem)
         {
-            if (fHasMemo && (memoHandler != null) && ((Fields[(int)uiIndex - 1].uiType == (uint)DBFieldType.Memo) || (Fields[(int)uiIndex - 1].uiType == (uint)DBFieldType.Picture) || (Fields[(int)uiIndex - 1].uiType == (uint)DBFieldType.General)))
+            if (fHasMemo && (memoHandler != null) && ((Fields[(int)uiIndex - 1].uiType == DBFieldType.Memo) || (Fields[(int)uiIndex - 1].uiType == DBFieldType.Picture) || (Fields[(int)uiIndex - 1].uiType == DBFieldType.General)))
             {
                 if (pItem is string || pItem is byte[])
                 {
